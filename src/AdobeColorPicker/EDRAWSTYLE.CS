@@ -1,0 +1,17 @@
+namespace AdobeColorPicker
+{
+  public enum eDrawStyle
+  {
+    Hue,
+
+    Saturation,
+
+    Brightness,
+
+    Red,
+
+    Green,
+
+    Blue
+  }
+}

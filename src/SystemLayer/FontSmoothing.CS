@@ -1,0 +1,7 @@
+namespace SystemLayer
+{
+  public enum FontSmoothing
+  {
+    Sharp, Smooth
+  }
+}
