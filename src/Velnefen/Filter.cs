@@ -465,6 +465,37 @@ namespace Velnefen
         {
         }
 
+        /// <summary>
+        /// Bitmap helpers for the filters. Nested here so that System.Drawing.Image stays visible
+        /// under its own name in the rest of the namespace.
+        /// </summary>
+        protected static class Image
+        {
+            /// <summary>
+            /// A copy of srcImg with the same pixel format and, for indexed formats, the same palette.
+            /// </summary>
+            public static Bitmap Clone(Bitmap srcImg)
+            {
+                Bitmap clone = srcImg.Clone(new Rectangle(0, 0, srcImg.Width, srcImg.Height), srcImg.PixelFormat);
+                if ((srcImg.PixelFormat & PixelFormat.Indexed) != 0)
+                    clone.Palette = srcImg.Palette;
+                return clone;
+            }
+
+            /// <summary>
+            /// A new 8bpp indexed bitmap whose palette holds the 256 gray levels.
+            /// </summary>
+            public static Bitmap CreateGrayscaleImage(int width, int height)
+            {
+                Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format8bppIndexed);
+                ColorPalette palette = bitmap.Palette;
+                for (int i = 0; i < 256; i++)
+                    palette.Entries[i] = Color.FromArgb(i, i, i);
+                bitmap.Palette = palette;
+                return bitmap;
+            }
+        }
+
         public abstract void Init();
     }
 }
