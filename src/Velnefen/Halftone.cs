@@ -408,7 +408,7 @@ namespace Velnefen
             BitmapData bitmapDataC = bitmapC.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
             BitmapData bitmapDataM = bitmapM.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
             BitmapData bitmapDataY = bitmapY.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
-            BitmapData resultData = resultImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+            BitmapData resultData = resultImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
             // All four bitmaps have the same width and format, so one stride padding value serves
             // every pointer.
             offset = resultData.Stride - width * 3;

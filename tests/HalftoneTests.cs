@@ -1,0 +1,21 @@
+using System.Drawing;
+using Xunit;
+
+namespace Velnefen.Tests
+{
+    public class HalftoneTests
+    {
+        [Fact]
+        public void ColorHalftoneCarriesTheSourceColours()
+        {
+            Bitmap src = Images.Solid(Color.Red, 16, 12);
+            using (Graphics g = Graphics.FromImage(src))
+                g.FillRectangle(Brushes.Blue, 8, 0, 8, 12);
+
+            Bitmap dst = new Halftone(HalftoneType.Color, 4, Color.White, Color.Black).Apply(src);
+
+            Assert.Equal(0xFF0000, Images.Rgb(dst, 2, 5));
+            Assert.Equal(0x0000FF, Images.Rgb(dst, 11, 5));
+        }
+    }
+}
