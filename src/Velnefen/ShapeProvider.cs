@@ -438,7 +438,7 @@ namespace Velnefen {
                     p[4] = new PointF(x + hw, y + h);
                     p[5] = new PointF(x + hw, y + hh2);
                     p[6] = new PointF(x + 0, y + hh2);
-                    p[7] = new PointF(x + rh, y + hh);
+                    p[7] = new PointF(x + rw, y + hh);
 
                     break;
                 case ShapeType.ArrowPentagon:
