@@ -23,7 +23,7 @@ namespace Velnefen
         {
             byte[] table = new byte[256];
             for (int i = 0; i < 256; i++)
-                table[i] = (byte)Math.Max(0, Math.Min(255, Math.Round(Correct(i))));
+                table[i] = (byte)Math.Max(0, Math.Min(255, Math.Round(Correct(i), MidpointRounding.AwayFromZero)));
 
             int width = srcImg.Width;
             int height = srcImg.Height;

@@ -91,7 +91,7 @@ namespace Velnefen
             hue *= 60;
             if (hue < 0)
                 hue += 360;
-            hsl.Hue = (int)hue % 360;
+            hsl.Hue = (int)(hue + 0.5f) % 360;
         }
 
         public static void HSL2RGB(HSL hsl, RGB rgb)
