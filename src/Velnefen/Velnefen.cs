@@ -475,8 +475,8 @@ public class HueModifier : Filter
                     ColorConverter.RGB2HSL (rgb, hsl);
 
                     hsl.Hue += hue;
-                    if (hsl.Hue<0) hsl.Hue += 359;
-                    if (hsl.Hue>359) hsl.Hue -= 359;
+                    if (hsl.Hue<0) hsl.Hue += 360;
+                    if (hsl.Hue>359) hsl.Hue -= 360;
 
                     ColorConverter.HSL2RGB (hsl, rgb);
 
