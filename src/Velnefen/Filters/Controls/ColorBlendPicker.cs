@@ -10,8 +10,8 @@ namespace Velnefen.Filters.Controls
 	{
 		#region Events
 		
-		public event EventHandler ColorChanged;
-		public event EventHandler PositionChanged;
+		public event System.EventHandler ColorChanged;
+		public event System.EventHandler PositionChanged;
 
 		#endregion Events
 		
