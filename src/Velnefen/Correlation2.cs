@@ -79,7 +79,7 @@ namespace Velnefen
 			int x, y, i, sum, r, g, b, f;
 			int radius = size >> 1;
 			// Caps the half-width so the left and right edge loops cannot overlap on narrow
-			// images.
+			// images. The taps are still read from the kernel's own centre, size>>1.
 			if (radius > width/2)
 				radius = width/2;
 			unsafe
@@ -99,7 +99,7 @@ namespace Velnefen
 							beyond = width;
 						for( i = 0; i < beyond; i++ )
 						{
-							f = factorsX[i-x+radius];
+							f = factorsX[i-x+(size>>1)];
 							sum += f;
 							p1 = p + (i-x)*ps;
 							r += f*p1[cR];
@@ -125,7 +125,7 @@ namespace Velnefen
 						r = g = b = 0;
 						for( i = x-radius; i <= x+radius; i++ )
 						{
-							f = factorsX[i-x+radius];
+							f = factorsX[i-x+(size>>1)];
 							p1 = p + (i-x)*ps;
 							r += f*p1[cR];
 							g += f*p1[cG];
@@ -152,7 +152,7 @@ namespace Velnefen
 							beyond = 0;
 						for( i = beyond; i < width; i++ )
 						{
-							f = factorsX[i-x+radius];
+							f = factorsX[i-x+(size>>1)];
 							sum += f;
 							p1 = p + (i-x)*ps;
 							r += f*p1[cR];
@@ -218,7 +218,7 @@ namespace Velnefen
 							beyond = height;
 						for( i = 0; i < beyond; i++ )
 						{
-							f = factorsY[i-y+radius];
+							f = factorsY[i-y+(size>>1)];
 							sum += f;
 							// Vertical neighbours are one stride apart, so padding is included in
 							// the step.
@@ -247,7 +247,7 @@ namespace Velnefen
 						r = g = b = 0;
 						for( i = y-radius; i <= y+radius; i++ )
 						{
-							f = factorsY[i-y+radius];
+							f = factorsY[i-y+(size>>1)];
 							p1 = p + (i-y)*stride;
 							r += f*p1[cR];
 							g += f*p1[cG];
@@ -276,7 +276,7 @@ namespace Velnefen
 							beyond = 0;
 						for( i = beyond; i < height; i++ )
 						{
-							f = factorsY[i-y+radius];
+							f = factorsY[i-y+(size>>1)];
 							sum += f;
 							p1 = p + (i-y)*stride;
 							r += f*p1[cR];

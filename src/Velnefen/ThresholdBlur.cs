@@ -263,7 +263,7 @@ namespace Velnefen
 
 					// At the left border only neighbours from column 0 onward are read. Columns
 					// outside the image are left out of both the sum and the divisor.
-					newSize = x + halfSize;
+					newSize = x + halfSize + 1;
 
 					if ( newSize > width )
 					{
