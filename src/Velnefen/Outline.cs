@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Drawing.Imaging;
 
 namespace Velnefen
@@ -102,6 +103,74 @@ namespace Velnefen
                     spread = value;
                 }
             }
+        }
+
+        public override unsafe Bitmap Apply(Bitmap srcImg)
+        {
+            int width = srcImg.Width;
+            int height = srcImg.Height;
+            Bitmap dstImg = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+            BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+            BitmapData dstData = dstImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+            int stride = srcData.Stride;
+            byte* src = (byte*)srcData.Scan0.ToPointer();
+            byte* dst = (byte*)dstData.Scan0.ToPointer();
+            int[] hb = new int[256];
+            int[] hg = new int[256];
+            int[] hr = new int[256];
+
+            // The neighbourhood is the disc of pixels at most radius away: row v of it reaches
+            // half[|v|] columns to each side. Parts outside the image are left out of it and of
+            // area.
+            int[] half = new int[radius + 1];
+            for (int v = 0; v <= radius; v++)
+                half[v] = (int)Math.Sqrt(radius * radius - v * v);
+
+            byte* p;
+            for (int y = 0; y < height; y++)
+            {
+                Array.Clear(hb, 0, 256);
+                Array.Clear(hg, 0, 256);
+                Array.Clear(hr, 0, 256);
+                int area = 0;
+                int top = Math.Max(y - radius, 0);
+                int bottom = Math.Min(y + radius, height - 1);
+                for (int x = 0; x < width; x++)
+                {
+                    // The histograms slide along the row: each disc row drops the column that left
+                    // on the left and takes in the one that entered on the right.
+                    for (int row = top; row <= bottom; row++)
+                    {
+                        int u = half[Math.Abs(row - y)];
+                        int first = (x == 0) ? 0 : x + u;
+                        if (x > 0 && x - 1 - u >= 0)
+                        {
+                            p = src + row * stride + (x - 1 - u) * 3;
+                            hb[p[RGB.B]]--;
+                            hg[p[RGB.G]]--;
+                            hr[p[RGB.R]]--;
+                            area--;
+                        }
+                        for (int i = first; i <= x + u && i < width; i++)
+                        {
+                            p = src + row * stride + i * 3;
+                            hb[p[RGB.B]]++;
+                            hg[p[RGB.G]]++;
+                            hr[p[RGB.R]]++;
+                            area++;
+                        }
+                    }
+                    RGB rgb = pdnApply(area, hb, hg, hr);
+                    p = dst + y * dstData.Stride + x * 3;
+                    p[RGB.R] = rgb.Red;
+                    p[RGB.G] = rgb.Green;
+                    p[RGB.B] = rgb.Blue;
+                }
+            }
+            dstImg.UnlockBits(dstData);
+            srcImg.UnlockBits(srcData);
+
+            return ApplyBrush(srcImg, dstImg);
         }
 
         public RGB pdnApply(int area, int[] hb, int[] hg, int[] hr)
