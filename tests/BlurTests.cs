@@ -1,0 +1,152 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using Xunit;
+
+namespace Velnefen.Tests
+{
+    public class BlurTests
+    {
+        /// <summary>A 24bpp gray image whose level depends on the column only.</summary>
+        internal static Bitmap Columns(Func<int, int> level, int width = 16, int height = 12)
+        {
+            Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                    bitmap.SetPixel(x, y, Color.FromArgb(level(x), level(x), level(x)));
+            return bitmap;
+        }
+
+        /// <summary>Black on the left half, white on the right half.</summary>
+        internal static Bitmap Edge() => Columns(x => x < 8 ? 0 : 255);
+
+        static int Gray(Bitmap bitmap, int x, int y = 6) => bitmap.GetPixel(x, y).R;
+
+        static void AssertMirrored(Bitmap bitmap)
+        {
+            for (int x = 0; x < bitmap.Width / 2; x++)
+                Assert.Equal(Images.Rgb(bitmap, x, 6), Images.Rgb(bitmap, bitmap.Width - 1 - x, 6));
+        }
+
+        [Fact]
+        public void MeanAveragesThreeColumnsAcrossAnEdge()
+        {
+            Bitmap dst = new Mean(3).Apply(Edge());
+
+            Assert.Equal(85, Gray(dst, 7));
+            Assert.Equal(170, Gray(dst, 8));
+            Assert.Equal(0, Gray(dst, 3));
+        }
+
+        [Fact]
+        public void ThresholdBlurSmoothsSmallStepsAndKeepsStrongEdges()
+        {
+            Bitmap src = Columns(x => x < 6 ? 100 : x < 11 ? 110 : 255);
+
+            Bitmap dst = new ThresholdBlur(20, 20).Apply(src);
+
+            Assert.InRange(Gray(dst, 5), 101, 109);
+            Assert.InRange(Gray(dst, 6), 101, 109);
+            Assert.Equal(255, Gray(dst, 11));
+        }
+
+        [Fact]
+        public void ThresholdBlurTreatsLeftAndRightBorderAlike()
+        {
+            Bitmap src = Columns(x => x == 5 || x == 10 ? 90 : 0);
+
+            AssertMirrored(new ThresholdBlur(20, 100).Apply(src));
+        }
+
+        [Fact]
+        public void UnsharpMaskDeepensBothSidesOfAnEdge()
+        {
+            Bitmap dst = new UnsharpMask().Apply(Columns(x => x < 8 ? 64 : 192));
+
+            Assert.True(Gray(dst, 7) < 64);
+            Assert.True(Gray(dst, 8) > 192);
+        }
+
+        [Fact]
+        public void GlowAddsAFifthOfTheBlurToAFifthMoreOfTheImage()
+        {
+            Bitmap dst = new UnsharpMask(true).Apply(Images.Solid(Color.FromArgb(100, 100, 100)));
+
+            Assert.Equal(0x8C8C8C, Images.Rgb(dst, 4, 4));
+        }
+
+        [Fact]
+        public void NeonGlowPaintsDarkAreasInTheNeonColourAndLightOnesBlack()
+        {
+            UnsharpMask neon = new UnsharpMask(true, 0);
+            neon.NeonColor = Color.FromArgb(100, 50, 200);
+
+            Assert.Equal(0x8C46FF, Images.Rgb(neon.Apply(Images.Solid(Color.Black)), 4, 4));
+            Assert.Equal(0, Images.Rgb(neon.Apply(Images.Solid(Color.White)), 4, 4));
+        }
+
+        [Fact]
+        public void MotionBlurAtAngleZeroAveragesAlongTheRow()
+        {
+            Bitmap dst = new MotionBlur(0, 3).Apply(Edge());
+
+            // Columns 4..10, three of them white.
+            Assert.Equal(3 * 255 / 7, Gray(dst, 7));
+            Assert.Equal(0, Gray(dst, 3));
+        }
+
+        [Fact]
+        public void SpinBlurMixesAlongCirclesAroundTheCentre()
+        {
+            Bitmap dst = new SpinBlur(20).Apply(Edge());
+
+            // Above the centre the circle crosses the edge; left and right of it, it runs along it.
+            Assert.InRange(Gray(dst, 8, 1), 1, 254);
+            Assert.Equal(0, Gray(dst, 3));
+            Assert.Equal(255, Gray(dst, 12));
+        }
+
+        [Fact]
+        public void VariableBlurGrowsFromNothingOnTheLeftToRadiusOnTheRight()
+        {
+            Bitmap dst = new VariableBlur(10).Apply(Columns(x => x % 2 == 0 ? 0 : 255));
+
+            Assert.Equal(0, Gray(dst, 0));
+            Assert.Equal(255, Gray(dst, 1));
+            // At column 8 the window reaches 5 each side: columns 3..13, six of them white.
+            Assert.Equal(6 * 255 / 11, Gray(dst, 8));
+        }
+
+        [Fact]
+        public void FilterBlurSpreadsAnEdgeOverFourColumnsByOneFourSixFourOne()
+        {
+            Bitmap dst = Filter.FilterBlur(Edge());
+
+            Assert.Equal(255 * 1 / 16, Gray(dst, 6));
+            Assert.Equal(255 * 5 / 16, Gray(dst, 7));
+            Assert.Equal(255 * 11 / 16, Gray(dst, 8));
+            Assert.Equal(255 * 15 / 16, Gray(dst, 9));
+        }
+
+        [Fact]
+        public void BlurKeepsAFlatImageFlatAndSoftensAnEdge()
+        {
+            Bitmap flat = Images.Solid(Color.FromArgb(30, 120, 210), 16, 12);
+
+            Assert.True(Images.Same(flat, new Blur(60).Apply(flat)));
+            Bitmap dst = new Blur(4).Apply(Edge());
+            Assert.InRange(Gray(dst, 7), 1, 127);
+            Assert.InRange(Gray(dst, 8), 128, 254);
+        }
+
+        [Fact]
+        public void BlurWiderThanTheImageStaysCentred()
+        {
+            // Radius 200 gives 101 taps, far more than 16 columns.
+            Bitmap dst = new Blur(200).Apply(Columns(x => x == 0 || x == 15 ? 255 : 0));
+
+            Assert.Equal(16, dst.Width);
+            AssertMirrored(dst);
+        }
+    }
+}
