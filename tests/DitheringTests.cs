@@ -115,6 +115,20 @@ namespace Velnefen.Tests
         }
 
         [Fact]
+        public void ErrorDiffusionHandsOnA24bppResultThatABrushBlendsWithTheSource()
+        {
+            FloydSteinbergDithering filter = new FloydSteinbergDithering();
+            filter.SetBrushIndex(1);
+
+            Bitmap result = filter.Apply(Images.Solid(Gray84, 10, 6));
+
+            // The mid-gray mask halves each dithered pixel (0 at x 0, 255 at x 2) with the source 84.
+            Assert.Equal(System.Drawing.Imaging.PixelFormat.Format24bppRgb, result.PixelFormat);
+            Assert.InRange(result.GetPixel(0, 0).R, 40, 43);
+            Assert.InRange(result.GetPixel(2, 0).R, 168, 171);
+        }
+
+        [Fact]
         public void ErrorDiffusionDithersAn8bppImageFromItsOwnLevelsAndLeavesItUnaltered()
         {
             Bitmap gray8 = new GrayscaleRMY().Apply(Images.Solid(Gray84, 10, 6));

@@ -107,9 +107,12 @@ namespace Velnefen
             gsImage.UnlockBits(data);
             gsImage.Dispose();
 
-            // This hands the dithered result on as a 24bpp RGB copy.
-            gsImage = bmTmp.Clone(
-                new Rectangle(0, 0, width, height), PixelFormat.Format24bppRgb);
+            // This hands the dithered result on as a 24bpp RGB copy, drawn rather than cloned
+            // because libgdiplus keeps an indexed format through Clone.
+            gsImage = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+            Graphics g = Graphics.FromImage(gsImage);
+            g.DrawImage(bmTmp, 0, 0, width, height);
+            g.Dispose();
             bmTmp.Dispose();
 
             return ApplyBrush(srcImg, gsImage);
