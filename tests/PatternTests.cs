@@ -37,5 +37,59 @@ namespace Velnefen.Tests
             Assert.Equal(Black, Images.Rgb(a, 40, 60));
             Assert.Equal(White, Images.Rgb(a, 40, 55));
         }
+
+        [Fact]
+        public void DotsSitCountAcrossTheWidthWithEveryOtherRowShiftedHalfACell()
+        {
+            // Set up as Lichtenstein's dots: 4 cells across 40 pixels are 10 pixels square, also
+            // on this wide image, and dots fill 80% of a cell.
+            Shape dots = new Shape(0);
+            dots.Type = ShapeType.Ellipse;
+            dots.Background = true;
+            dots.Border = false;
+            dots.Color1 = dots.Color2 = Color.Red;
+            dots.Color3 = Color.White;
+            dots.Count = 4;
+            dots.Width = dots.Height = 80;
+            dots.Shift = true;
+
+            Bitmap a = dots.Apply(Images.Gradient(40, 24));
+
+            Assert.Equal(new Size(40, 24), a.Size);
+            Assert.Equal(255, a.GetPixel(0, 0).A);
+            Assert.Equal(Red, Images.Rgb(a, 5, 5));
+            Assert.Equal(Red, Images.Rgb(a, 35, 5));
+            Assert.Equal(White, Images.Rgb(a, 10, 5));
+            Assert.Equal(Red, Images.Rgb(a, 10, 15));
+            Assert.Equal(White, Images.Rgb(a, 15, 15));
+        }
+
+        [Fact]
+        public void StripesAreBandsOfTheTwoColoursAtTheAngle()
+        {
+            Shape stripes = new Shape(0);
+            stripes.Type = ShapeType.Stripes1;
+            stripes.Angle = 60;
+            stripes.Background = true;
+            stripes.Color1 = Color.Blue;
+            stripes.Color2 = Color.White;
+            stripes.Count = 6;
+
+            Bitmap a = stripes.Apply(Images.Gradient(24, 24));
+
+            // 3 right and 5 up runs along a 60 degree band, so a pixel there has the same colour
+            // wherever both are plain band colours (the edges between bands are blended).
+            int blue = 0, white = 0;
+            for (int y = 5; y < 24; y++)
+                for (int x = 0; x < 21; x++)
+                {
+                    int p = Images.Rgb(a, x, y), q = Images.Rgb(a, x + 3, y - 5);
+                    if ((p == Blue || p == White) && (q == Blue || q == White))
+                        Assert.Equal(p, q);
+                    if (p == Blue) blue++;
+                    if (p == White) white++;
+                }
+            Assert.True(blue > 100 && white > 100);
+        }
     }
 }
