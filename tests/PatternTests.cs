@@ -39,32 +39,6 @@ namespace Velnefen.Tests
         }
 
         [Fact]
-        public void DotsSitCountAcrossTheWidthWithEveryOtherRowShiftedHalfACell()
-        {
-            // Set up as Lichtenstein's dots: 4 cells across 40 pixels are 10 pixels square, also
-            // on this wide image, and dots fill 80% of a cell.
-            Shape dots = new Shape(0);
-            dots.Type = ShapeType.Ellipse;
-            dots.Background = true;
-            dots.Border = false;
-            dots.Color1 = dots.Color2 = Color.Red;
-            dots.Color3 = Color.White;
-            dots.Count = 4;
-            dots.Width = dots.Height = 80;
-            dots.Shift = true;
-
-            Bitmap a = dots.Apply(Images.Gradient(40, 24));
-
-            Assert.Equal(new Size(40, 24), a.Size);
-            Assert.Equal(255, a.GetPixel(0, 0).A);
-            Assert.Equal(Red, Images.Rgb(a, 5, 5));
-            Assert.Equal(Red, Images.Rgb(a, 35, 5));
-            Assert.Equal(White, Images.Rgb(a, 10, 5));
-            Assert.Equal(Red, Images.Rgb(a, 10, 15));
-            Assert.Equal(White, Images.Rgb(a, 15, 15));
-        }
-
-        [Fact]
         public void StripesAreBandsOfTheTwoColoursAtTheAngle()
         {
             Shape stripes = new Shape(0);

@@ -694,8 +694,9 @@ namespace Velnefen {
 				// bitmap.
 				resultImg1 = (Bitmap) srcImg.Clone();
 			} // if
-			// create new image
-			Bitmap result = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+			// create new image, with alpha, because MakeTransparent in libgdiplus keys out a colour
+			// only in a bitmap that has an alpha channel
+			Bitmap result = new Bitmap(width, height, PixelFormat.Format32bppArgb);
 			// lock destination bitmap data
 			BitmapData dstData = result.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
 			// lock source bitmap data
@@ -790,8 +791,9 @@ namespace Velnefen {
 					// does not move the outlines.
 					Bitmap edgeDetectionImg = sobelFilter.Apply(srcImg);
 					Threshold treshold = new Threshold(min, 255, Color.Black, Color.White);
-					thresholdImg = treshold.Apply(edgeDetectionImg);
-					// White is made transparent, so drawing this image over the result adds only
+					thresholdImg = new Bitmap(treshold.Apply(edgeDetectionImg));
+					// White is made transparent (in the 32bpp ARGB copy just made, for the same
+					// reason as result above), so drawing this image over the result adds only
 					// its non-white pixels.
 					thresholdImg.MakeTransparent(Color.White);
 					edgeDetectionImg.Dispose();
