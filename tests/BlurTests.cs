@@ -59,6 +59,26 @@ namespace Velnefen.Tests
         }
 
         [Fact]
+        public void ThresholdBlurWiderThanTheImageStaysCentred()
+        {
+            // Radius 200 is capped to half of 64 columns; a hill symmetric about the middle.
+            Bitmap src = Columns(x => 200 - 6 * Math.Abs(2 * x - 63) / 2, 64);
+
+            Bitmap dst = new ThresholdBlur(200, 100).Apply(src);
+
+            Assert.Equal(Gray(dst, 7), Gray(dst, 56));
+            Assert.Equal(Gray(dst, 30), Gray(dst, 33));
+        }
+
+        [Fact]
+        public void KernelsWiderThanTheImageKeepAFlatImageFlat()
+        {
+            Assert.Equal(0x646464, Images.Rgb(new Mean(41).Apply(Images.Solid(Color.FromArgb(100, 100, 100), 25, 25)), 12, 12));
+            Bitmap dst = new GaussianBlur().Apply(Images.Solid(Color.FromArgb(200, 200, 200), 3, 9));
+            Assert.Equal(0xC8C8C8, Images.Rgb(dst, 1, 4));
+        }
+
+        [Fact]
         public void UnsharpMaskDeepensBothSidesOfAnEdge()
         {
             Bitmap dst = new UnsharpMask().Apply(Columns(x => x < 8 ? 64 : 192));

@@ -79,9 +79,15 @@ namespace Velnefen
 			int x, y, i, sum, r, g, b, f;
 			int radius = size >> 1;
 			// Caps the half-width so the left and right edge loops cannot overlap on narrow
-			// images. The taps are still read from the kernel's own centre, size>>1.
+			// images. The taps are still read from the kernel's own centre, size>>1, and
+			// the interior divides by the sum of the central taps it uses.
+			int div = divX;
 			if (radius > width/2)
+			{
 				radius = width/2;
+				for (div = 0, i = (size>>1)-radius; i <= (size>>1)+radius; i++)
+					div += factorsX[i];
+			}
 			unsafe
 			{
 				int beyond;
@@ -131,13 +137,13 @@ namespace Velnefen
 							g += f*p1[cG];
 							b += f*p1[cB];
 						}
-						// Interior pixels use the precomputed full sum; a zero sum leaves the raw
+						// Interior pixels use the precomputed sum; a zero sum leaves the raw
 						// weighted value, then clamped.
-						if (divX != 0)
+						if (div != 0)
 						{
-							r /= divX;
-							g /= divX;
-							b /= divX;
+							r /= div;
+							g /= div;
+							b /= div;
 						}
 						pDst[cR] = (byte)((r > 255)?255:((r < 0)?0:r));
 						pDst[cG] = (byte)((g > 255)?255:((g < 0)?0:g));
@@ -200,8 +206,13 @@ namespace Velnefen
 			int x, y, i, sum, r, g, b, f;
 			int radius = size >> 1;
 			// Same cap as the horizontal pass, applied to height.
+			int div = divY;
 			if (radius > height/2)
+			{
 				radius = height/2;
+				for (div = 0, i = (size>>1)-radius; i <= (size>>1)+radius; i++)
+					div += factorsY[i];
+			}
 			unsafe
 			{
 				int beyond;
@@ -253,11 +264,11 @@ namespace Velnefen
 							g += f*p1[cG];
 							b += f*p1[cB];
 						}
-						if (divY != 0)
+						if (div != 0)
 						{
-							r /= divY;
-							g /= divY;
-							b /= divY;
+							r /= div;
+							g /= div;
+							b /= div;
 						}
 						pDst[cR] = (byte)((r > 255)?255:((r < 0)?0:r));
 						pDst[cG] = (byte)((g > 255)?255:((g < 0)?0:g));

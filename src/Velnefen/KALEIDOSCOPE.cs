@@ -205,9 +205,11 @@ namespace Velnefen
       }
       bmDest.UnlockBits(dstData);
       srcImg.UnlockBits(srcData);
-      // Copies the left neighbour into the centre pixel, where the mapping has no finite source.
-      bmDest.SetPixel(bmDest.Width / 2, bmDest.Height / 2,
-        bmDest.GetPixel(Math.Max(0, bmDest.Width / 2 - 1), bmDest.Height / 2));
+      // Copies the left neighbour into the pixel where the mapping has no finite source: the
+      // centre, or one row lower when both sides are odd, where the half-pixel sample lands.
+      int yc = Math.Min(height - 1, height / 2 + (width & height & 1));
+      bmDest.SetPixel(bmDest.Width / 2, yc,
+        bmDest.GetPixel(Math.Max(0, bmDest.Width / 2 - 1), yc));
 
       return ApplyBrush(srcImg, bmDest);
     }

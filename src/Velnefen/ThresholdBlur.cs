@@ -249,9 +249,9 @@ namespace Velnefen
 					int	g = src[1];
 					int	b = src[0];
 
-					// The kernel index for neighbour i is j = hk + i = i - x + halfSize, so the
-					// centre pixel uses factors[halfSize].
-					int	hk = halfSize - x;
+					// The kernel index for neighbour i is j = hk + i = i - x + (size >> 1), so the
+					// centre pixel uses the kernel's own centre even when halfSize is capped.
+					int	hk = (size >> 1) - x;
 
 					// apply 
 					dR		= 0;
@@ -327,7 +327,7 @@ namespace Velnefen
 					int	g = src[1];
 					int	b = src[0];
 
-					int	hk = halfSize - x;
+					int	hk = (size >> 1) - x;
 
 					// apply
 					dR		= 0;
@@ -391,7 +391,7 @@ namespace Velnefen
 					int	g = src[1];
 					int	b = src[0];
 
-					int	hk = halfSize - x;
+					int	hk = (size >> 1) - x;
 
 					//apply
 					dR		= 0;
