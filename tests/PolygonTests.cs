@@ -1,0 +1,47 @@
+using System.Drawing;
+using Xunit;
+
+namespace Velnefen.Tests
+{
+    public class PolygonTests
+    {
+        // Bezier is off, so every point is an anchor. The new point goes halfway between the
+        // selected point and the one before it; the removal shrinks the bounds to the points that
+        // are left, and MoveResize maps those bounds onto the new rectangle (x2 across, x1/2 down).
+        [Fact]
+        public void InsertRemoveAndMoveResizeKeepPointsAndBoundsInStep()
+        {
+            PointF[] triangle = { new PointF(0, 0), new PointF(100, 0), new PointF(50, 80) };
+            Polygon polygon = new Polygon(triangle, new RectangleF(0, 0, 100, 80), 0, false, true, false);
+
+            polygon.Index = 1;
+            polygon.InsertPoint();
+            Assert.Equal(new PointF(50, 0), polygon.points[1]);
+
+            polygon.Index = 2;
+            polygon.RemovePoint();
+            Assert.Equal(new[] { new PointF(0, 0), new PointF(50, 0), new PointF(50, 80) }, polygon.points);
+            Assert.Equal(new RectangleF(0, 0, 50, 80), polygon.GetBounds());
+
+            polygon.MoveResize(new RectangleF(10, 20, 100, 40));
+            Assert.Equal(new[] { new PointF(10, 20), new PointF(110, 20), new PointF(110, 60) }, polygon.points);
+            Assert.Equal(new RectangleF(10, 20, 100, 40), polygon.GetBounds());
+        }
+
+        // The text form stores whole coordinates and the node types; reading it back works out
+        // the bounds from the points.
+        [Fact]
+        public void SavedTextReadsBackToTheSamePointsAndTypes()
+        {
+            PointF[] points = { new PointF(0, 0), new PointF(30, -10), new PointF(60, -10), new PointF(90, 0), new PointF(45, 40) };
+            int[] types = { 1, 0, 0, 1, 1 };
+            Polygon polygon = new Polygon(points, types, new RectangleF(0, -10, 90, 50), 0, false, true, true);
+
+            Polygon copy = new Polygon(polygon.Save());
+
+            Assert.Equal(points, copy.points);
+            Assert.Equal(types, copy.types);
+            Assert.Equal(new RectangleF(0, -10, 90, 50), copy.GetBounds());
+        }
+    }
+}
