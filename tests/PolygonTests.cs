@@ -28,6 +28,28 @@ namespace Velnefen.Tests
             Assert.Equal(new RectangleF(10, 20, 100, 40), polygon.GetBounds());
         }
 
+        // With bezier on, SetCurve adds handles round point 1; removing it drops them too, and the
+        // bounds, the index and a later MoveResize follow the anchors that are left.
+        [Fact]
+        public void RemovingABezierAnchorDropsItsHandlesAndKeepsBoundsAndIndexInStep()
+        {
+            PointF[] points = { new PointF(0, 0), new PointF(200, 0), new PointF(90, 90), new PointF(0, 90) };
+            Polygon polygon = new Polygon(points, new RectangleF(0, 0, 200, 90), 0, false, true, true);
+            polygon.Index = 1;
+            polygon.SetCurve(false);
+
+            polygon.Index = 1;
+            polygon.RemovePoint();
+
+            Assert.Equal(new[] { new PointF(0, 0), new PointF(90, 90), new PointF(0, 90) }, polygon.points);
+            Assert.Equal(new RectangleF(0, 0, 90, 90), polygon.GetBounds());
+            polygon.MoveResize(new RectangleF(0, 0, 45, 45));
+            Assert.Equal(new PointF(45, 45), polygon.points[1]);
+            polygon.Index = 2;
+            polygon.RemovePoint();
+            Assert.InRange(polygon.Index, 0, polygon.points.Length - 1);
+        }
+
         // The text form stores whole coordinates and the node types; reading it back works out
         // the bounds from the points.
         [Fact]

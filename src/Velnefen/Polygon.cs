@@ -497,12 +497,10 @@ namespace Velnefen
 				if ( bezier )
 				{
 					// p was sized for one fewer point, but a Bezier removal also drops handles, so
-					// only the first a entries are filled. The copy loop runs over p.Length, and
-					// when handles were dropped it writes past the end of the smaller arrays. The
-					// surrounding catch swallows that exception.
+					// only the first a entries are filled and copied.
 					points = new PointF[a];
 					types = new int[a];
-					for ( int i=0; i<p.Length; i++ )
+					for ( int i=0; i<a; i++ )
 					{
 						points[i] = new PointF(p[i].X, p[i].Y);
 						types[i] = t[i];
