@@ -42,6 +42,14 @@ namespace Velnefen.Tests
         }
 
         [Fact]
+        public void SolidColorFromTextWithAnOpacityOutOfRangeKeepsItsColoursAtFullOpacity()
+        {
+            Bitmap a = new SolidColor("200,30,40|0,0,0|Cross|150|True").Apply(Images.Solid(Color.Gray));
+
+            Assert.Equal(0xC81E28, Images.Rgb(a, 3, 3));
+        }
+
+        [Fact]
         public void LinearGradientRunsFromLeftSurroundToRightCenter()
         {
             Gradient gradient = new Gradient();
@@ -53,6 +61,19 @@ namespace Velnefen.Tests
             AssertNear(0xFF0000, a, 0, 5);
             AssertNear(0x800080, a, 50, 5);
             AssertNear(0x0000FF, a, 99, 5);
+        }
+
+        [Fact]
+        public void GradientThresholdModeShowsTheGradientOnTheBrightSideOnly()
+        {
+            Bitmap src = BlurTests.Columns(x => x < 60 ? 30 : 220, 120, 40);
+            Gradient plain = new Gradient() { LeftSurround = Color.Red, RightCenter = Color.Blue };
+            Gradient gradient = new Gradient(true) { LeftSurround = Color.Red, RightCenter = Color.Blue, Min = 110 };
+
+            Bitmap a = gradient.Apply(src);
+
+            Assert.Equal(0, Images.Rgb(a, 20, 20));
+            Assert.Equal(Images.Rgb(plain.Apply(src), 100, 20), Images.Rgb(a, 100, 20));
         }
 
         [Fact]

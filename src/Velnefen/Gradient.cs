@@ -241,7 +241,8 @@ namespace Velnefen
 					Threshold threshold = new Threshold(min, 255, 
 						(invert) ? tpcColor : color,
 						(invert) ? color : tpcColor);
-					thresholdImg = threshold.Apply(srcImg);
+					// A 32bpp ARGB copy, for libgdiplus keys out tpcColor only in a bitmap with alpha.
+					thresholdImg = new Bitmap(threshold.Apply(srcImg));
 					threshold.Dispose();
 					threshold = null;
 				}

@@ -262,7 +262,7 @@ public class SolidColor : Filter
         foreColor	= FilterIO.StringToColor	(ss[i++]);
         backColor	= FilterIO.StringToColor	(ss[i++]);
         hatchStyle	= Util.GetHatchStyle			(ss[i++]);
-        opacity		= int.Parse (ss[i++]);
+        Opacity		= int.Parse (ss[i++]);
         Solid		= bool.Parse(ss[i++]);
 
         // The image name and the flag are optional, so a string with only the first five fields
@@ -273,9 +273,9 @@ public class SolidColor : Filter
         // false.
         if (imageName.Length != 0) Image = imageName;
         if (i<ss.Length) UseImage	= bool.Parse	(ss[i++]);
-        // The fields above were set directly. Assigning Opacity last applies its alpha to both
-        // colours and rebuilds the solid and hatch brushes. A stored opacity outside 0..100 leaves
-        // the 100 from Init.
+        // The colours above were set directly. Assigning Opacity last applies its alpha to both
+        // colours and rebuilds the solid and hatch brushes. A stored opacity outside 0..100 is
+        // refused by the setter and leaves the 100 from Init.
         Opacity		= opacity;
     }
 
