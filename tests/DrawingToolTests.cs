@@ -53,6 +53,20 @@ namespace Velnefen.Tests
             Assert.Equal(Images.Rgb(src, 22, 22), Images.Rgb(dst, 22, 22));
         }
 
+        // Without the original image there is nothing to repaint the old area from, so drawing in
+        // place fills only the new area.
+        [Fact]
+        public void EraseWithoutTheOriginalFillsInPlace()
+        {
+            Bitmap bmp = Images.Gradient(24, 24);
+            Erase erase = new Erase(false, new RectangleF(4, 4, 8, 8), Color.FromArgb(200, 10, 20));
+
+            erase.Apply(bmp, 0);
+
+            Assert.Equal(0xC80A14, Images.Rgb(bmp, 8, 8));
+            Assert.Equal(Images.Rgb(Images.Gradient(24, 24), 16, 16), Images.Rgb(bmp, 16, 16));
+        }
+
         // On 200x200 with 20-pixel shapes and no border, the ellipse has radius
         // (200 - 1.5*20)/2 = 85 round the centre, so Spacing 4 puts one shape at each quarter.
         [Fact]

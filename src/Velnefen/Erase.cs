@@ -46,11 +46,13 @@ namespace Velnefen {
 		}
 
 		/// <summary>
-		/// Only the solid brush is released here.
+		/// Releases the solid brush and, when the original image was given, the texture brush.
 		/// </summary>
 		public  override void Dispose() {
 			if(solidBrush != null)
 				solidBrush.Dispose();
+			if(brush != null)
+				brush.Dispose();
 		}
 
 		 public  override Bitmap Apply(Bitmap srcImg) {
@@ -65,13 +67,13 @@ namespace Velnefen {
 
 		/// <summary>
 		/// Draws straight onto srcImg; brush is set only by the constructor that takes orgImg, and
-		/// this path uses it while startErase is false.
+		/// this path uses it while startErase is false. Without it only the new area is filled.
 		/// </summary>
 		public override void Apply(Bitmap srcImg, int dummy) {
 			 Graphics g = Graphics.FromImage(srcImg);
 			// Until StartErase is set, the padded old area is first repainted from the original
 			// image, then the new area is filled with the solid colour.
-			if(!startErase) {
+			if(!startErase && brush != null) {
 				if(ellipse) g.FillEllipse(brush, size2);
 				else g.FillRectangle(brush, size2);
 			}
