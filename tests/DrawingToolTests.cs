@@ -20,6 +20,26 @@ namespace Velnefen.Tests
             Assert.Equal(0xFFFFFF, Images.Rgb(src, 10, 4));
         }
 
+        // A click gives coincident points: a one-pixel pen sets the pixel at the point, and a
+        // wider pen leaves a dot of its width round the point.
+        [Fact]
+        public void PencilClickLeavesADotAtThePoint()
+        {
+            Bitmap src = Images.Solid(Color.White, 24, 24);
+            Pencil pencil = new Pencil(new Pen(Color.Blue, 1), false);
+            pencil.Points = new[] { new PointF(5, 5), new PointF(5, 5) };
+            Bitmap thin = pencil.Apply(src);
+            pencil = new Pencil(new Pen(Color.Blue, 5), false);
+            pencil.Points = new[] { new PointF(12, 12) };
+            Bitmap wide = pencil.Apply(src);
+
+            Assert.Equal(0x0000FF, Images.Rgb(thin, 5, 5));
+            Assert.Equal(0xFFFFFF, Images.Rgb(thin, 4, 4));
+            Assert.Equal(0x0000FF, Images.Rgb(wide, 12, 12));
+            Assert.Equal(0x0000FF, Images.Rgb(wide, 10, 12));
+            Assert.Equal(0xFFFFFF, Images.Rgb(wide, 12, 16));
+        }
+
         // While dragging, each Apply(bmp, 0) repaints the previous stroke from the original with a
         // wide texture pen before drawing the current one. (60,10) lies on the first stroke but
         // outside the end squares, so only that repaint brings it back.

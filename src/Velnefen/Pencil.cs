@@ -61,15 +61,20 @@ namespace Velnefen
 				}
 			}
 
-			// Coincident points with a pen wider than one pixel draw nothing.
+			// Coincident points draw a dot the pen's width, centred on the point.
 			if(allPointsAreSame ){
 				//just one dot
 				if(pen.Width==1)
 				{
 					g.SmoothingMode=System.Drawing.Drawing2D.SmoothingMode.None;
-					// A 1x1 fill at (X-1, Y-1) sets one pixel up and left of the point; DrawLines
-					// needs two distinct points, so coincident points take this path.
-					g.FillRectangle(pen.Brush,points[0].X-1,points[0].Y-1,1,1);
+					// A 1x1 fill at (X, Y) sets the pixel at the point; DrawLines needs two
+					// distinct points, so coincident points take this path.
+					g.FillRectangle(pen.Brush,points[0].X,points[0].Y,1,1);
+				}
+				else
+				{
+					g.SmoothingMode=(antiAlias)? System.Drawing.Drawing2D.SmoothingMode.AntiAlias : System.Drawing.Drawing2D.SmoothingMode.None;
+					g.FillEllipse(pen.Brush,points[0].X-pen.Width/2,points[0].Y-pen.Width/2,pen.Width,pen.Width);
 				}
 			}
 			else{
