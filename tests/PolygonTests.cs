@@ -50,6 +50,26 @@ namespace Velnefen.Tests
             Assert.InRange(polygon.Index, 0, polygon.points.Length - 1);
         }
 
+        // Straightening the closing segment before anchor 0 removes the handles appended at the
+        // end; anchor 0 stays selected and the bounds shrink back to the anchors.
+        [Fact]
+        public void SetLineBeforeTheFirstAnchorKeepsItSelected()
+        {
+            PointF[] points = { new PointF(0, 0), new PointF(100, 0), new PointF(100, 100), new PointF(0, 100) };
+            Polygon polygon = new Polygon(points, new RectangleF(0, 0, 100, 100), 0, false, true, true);
+            polygon.Index = 0;
+            polygon.SetCurve(true);
+            polygon.points[5] = new PointF(-30, 40);
+            polygon.UpdateBounds();
+
+            polygon.Index = 0;
+            polygon.SetLine(true);
+
+            Assert.Equal(points, polygon.points);
+            Assert.Equal(0, polygon.Index);
+            Assert.Equal(new RectangleF(0, 0, 100, 100), polygon.GetBounds());
+        }
+
         // The text form stores whole coordinates and the node types; reading it back works out
         // the bounds from the points.
         [Fact]

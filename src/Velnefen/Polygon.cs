@@ -767,7 +767,9 @@ namespace Velnefen
 					}
 				}
 
-				if ( before )
+				// The two handles before the selected anchor are gone, so its index moves down by
+				// two; anchor 0 lost the wrap-around pair at the end and keeps its index.
+				if ( before && index != 0 )
 					Index = index - 2;
 
 				CheckNodeTypes();
