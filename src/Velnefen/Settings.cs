@@ -246,7 +246,11 @@ namespace Velnefen
                 string thumbnail = Settings.GetString(key);
                 byte[] byteArray = Convert.FromBase64String(thumbnail);
                 MemoryStream stream = new MemoryStream(byteArray);
-                Image image = Image.FromStream(stream);
+                // The decoded image is copied, because an image read from a stream needs that
+                // stream open for its whole life.
+                Image image;
+                using (Image loaded = Image.FromStream(stream))
+                    image = new Bitmap(loaded);
                 stream.Close();
                 return image;
             }
