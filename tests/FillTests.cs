@@ -90,6 +90,20 @@ namespace Velnefen.Tests
             AssertNear(0x3C1E8E, a, 50, 99);
         }
 
+        // A popart gradient read back from its text into a plain one gets the popart threshold
+        // settings and inner gradient, so it can be copied.
+        [Fact]
+        public void MCGradientReadWithPopartCopiesWithItsInnerGradient()
+        {
+            MCGradient loaded = new MCGradient(new MCGradient(1).Save());
+
+            MCGradient copy = new MCGradient(loaded);
+
+            Assert.Equal(1, copy.Popart);
+            Assert.Equal(110, copy.Min);
+            Assert.Equal(Color.FromArgb(0, 128, 255).ToArgb() & 0xFFFFFF, copy.gradient.GetColor(0).ToArgb() & 0xFFFFFF);
+        }
+
         [Fact]
         public void MCShapePresetSevenDrawsRingsInItsFourColours()
         {

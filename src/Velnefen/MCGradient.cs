@@ -145,9 +145,16 @@ namespace Velnefen {
 			Opacity			= Int32.Parse(tokens[current++]);
 			this.ShapeType	= ShapeProvider.IntToShapeType(Int32.Parse(tokens[current++]));
 			// A popart value that is already set wins over the file. The token is still consumed
-			// so later tokens keep their offsets.
-			if (Popart==0)
+			// so later tokens keep their offsets. A popart read here takes the threshold settings
+			// and inner gradient that Init gives a popart gradient.
+			if (Popart==0) {
 				Popart		= Int32.Parse(tokens[current++]);
+				if (Popart > 0) {
+					MCGradient defaults = new MCGradient(Popart);
+					color = defaults.color; min = defaults.min; invert = defaults.invert;
+					thresholdChanged = true; levels = defaults.levels; gradient = defaults.gradient;
+				}
+			}
 			else current++;
 			try {
 				// Positions are optional. Strings without them fall back to evenly spaced stops.
