@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
@@ -80,6 +81,20 @@ namespace Velnefen.Tests
         static void Type(frmColorPicker dialog, string field, int value)
         {
             ((NumericUpDown)dialog.Controls[field]).Value = value;
+        }
+
+        // The designer writes W only when it differs from its declared default, which must be the
+        // count a new control starts with: 10 is left out and 2 is written.
+        [Fact]
+        public void TheDesignerWritesAnyWButTheStartingOne()
+        {
+            using (ColorBlendPicker picker = new ColorBlendPicker())
+            {
+                PropertyDescriptor w = TypeDescriptor.GetProperties(picker)["W"];
+                Assert.False(w.ShouldSerializeValue(picker));
+                picker.W = 2;
+                Assert.True(w.ShouldSerializeValue(picker));
+            }
         }
 
         [Fact]

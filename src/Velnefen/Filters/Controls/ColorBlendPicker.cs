@@ -53,7 +53,7 @@ namespace Velnefen.Filters.Controls
 				}
 		}
 
-		[DefaultValue(2)]
+		[DefaultValue(10)]
 		public int W
 		{
 			get{ return count; }
