@@ -104,6 +104,8 @@ namespace Velnefen.Filters.Controls
 			{
 				if(arrow != null) arrow.Dispose();
 				if(components != null) components.Dispose();
+				font6.Dispose();
+				dlg.Dispose();
 			}
 			base.Dispose(disposing);
 		}
@@ -286,8 +288,9 @@ namespace Velnefen.Filters.Controls
 
 							positions[cx] = value;
 							Invalidate();
-							// This call and the ColorChanged calls have no null check, so a
-							// listener must be attached before the user edits the control.
+							// The PositionChanged calls and the dialog's ColorChanged call have no
+							// null check, so a listener must be attached before the user edits the
+							// control.
 							PositionChanged(this, new EventArgs());
 						}
 					}
@@ -362,9 +365,8 @@ namespace Velnefen.Filters.Controls
 					cx = trackMode;
 					float sy = r.Height - 2 * h;
 					// This is the inverse of the paint mapping, so the dragged marker follows the
-					// cursor. The value is not clamped to 0..1 here; only the cursor being inside
-					// the client area limits it.
-					float value = (e.X - r.X - sy )/(r.Width - 2 * sy);
+					// cursor. Over the end swatches the value is clamped to 0..1.
+					float value = Math.Max(0, Math.Min(1, (e.X - r.X - sy )/(r.Width - 2 * sy)));
 					// Crossing a neighbour swaps the two colours and moves the tracked index, so
 					// stops stay ordered by position. Stop 1 and stop count-2 never swap past the
 					// fixed end stops.
@@ -374,7 +376,7 @@ namespace Velnefen.Filters.Controls
 						colors[cx-1] = colors[cx];
 						colors[cx] = c;
 						positions[cx] = positions[cx-1];
-						ColorChanged(this, new EventArgs());
+						if(ColorChanged != null) ColorChanged(this, new EventArgs());
 						// trackMode moves along with cx so the next move event keeps dragging the
 						// same colour at its new index.
 						trackMode --; cx --;
@@ -385,7 +387,7 @@ namespace Velnefen.Filters.Controls
 						colors[cx+1] = colors[cx];
 						colors[cx] = c;
 						positions[cx] = positions[cx+1];
-						ColorChanged(this, new EventArgs());
+						if(ColorChanged != null) ColorChanged(this, new EventArgs());
 						trackMode ++; cx ++;
 					}
 
