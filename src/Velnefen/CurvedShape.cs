@@ -381,7 +381,12 @@ namespace Velnefen
 		#endregion
 
 		public override void Dispose()
-		{}
+		{
+			if (pen!=null){pen.Dispose();pen=null;}
+			if (gradient1!=null){gradient1.Dispose();gradient1=null;}
+			if (gradient2!=null){gradient2.Dispose();gradient2=null;}
+			if (gradient3!=null){gradient3.Dispose();gradient3=null;}
+		}
 
 		#region property
 		/// <summary>

@@ -203,6 +203,7 @@ namespace Velnefen
 				else
 					path.AddRectangle(rect);
 				PathGradientBrush brush = new PathGradientBrush(path);
+				path.Dispose();
 				brush.CenterColor = color2;
 				// One surround colour is applied to every point of the path.
 				Color[] colors = {color1};

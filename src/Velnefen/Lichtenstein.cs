@@ -857,7 +857,12 @@ namespace Velnefen {
 		/// <summary>
 		/// Performs application defined tasks associated with freeing, releasing, or resetting unmanaged resources.
 		/// </summary>
-		public override void Dispose() {}
+		public override void Dispose() {
+			if (thresholdImg != null) {
+				thresholdImg.Dispose();
+				thresholdImg = null;
+			}
+		}
 		#endregion IDisposable Member
 	} // Lichtenstein
 } // namespace Velnefen

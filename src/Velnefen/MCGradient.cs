@@ -529,6 +529,7 @@ namespace Velnefen {
 					GraphicsPath path = new GraphicsPath();
 					path.AddEllipse(Gradient.GetCircleRect(rect));
 					brush = new PathGradientBrush(path);
+					path.Dispose();
 				}
 				else if (type == GradientType.Polygon) {
 					brush = new PathGradientBrush(ShapeProvider.GetShape(shapeType, rect, 0, false), WrapMode.Clamp);
@@ -537,6 +538,7 @@ namespace Velnefen {
 					GraphicsPath path = new GraphicsPath();
 					path.AddRectangle(rect);
 					brush = new PathGradientBrush(path);
+					path.Dispose();
 				}
 				// CenterColor and SurroundColors are replaced by InterpolationColors, which
 				// spreads the blend from the edge to the centre.

@@ -82,7 +82,17 @@ namespace Velnefen
 			if (brush != null)
 			{
 				brush.Dispose();
-				brush.Dispose();
+				brush = null;
+			}
+			if (shadowBrush != null)
+			{
+				shadowBrush.Dispose();
+				shadowBrush = null;
+			}
+			if (shadowPen != null)
+			{
+				shadowPen.Dispose();
+				shadowPen = null;
 			}
 		}
 
