@@ -17,6 +17,18 @@ namespace Velnefen.Tests
         }
 
         [Fact]
+        public void Histogram2OfManyBrightPixelsKeepsItsMean()
+        {
+            // Nine million pixels at level 255 sum past int.MaxValue.
+            int[] values = new int[256];
+            values[255] = 9000000;
+            Histogram2 histogram = new Histogram2(values);
+
+            Assert.Equal(255.0, histogram.Mean);
+            Assert.Equal(0.0, histogram.StdDev);
+        }
+
+        [Fact]
         public void GetRangeTrimsBothTailsByPercent()
         {
             int[] values = new int[10];

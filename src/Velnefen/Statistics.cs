@@ -5,8 +5,8 @@ namespace Velnefen {
     public class Statistics {
         // mean
         public static double Mean(int[] values) {
-            int tmp;
-            int sum = 0, n = 0;
+            long tmp;
+            long sum = 0, n = 0;
 
             // values is a histogram: the index is the level and the entry is its count. {0,2,1}
             // gives (1*2+2*1)/3 = 1.33. An empty or all-zero array gives NaN.
