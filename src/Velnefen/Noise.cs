@@ -70,7 +70,7 @@ namespace Velnefen
 			// lock source bitmap data
 			BitmapData srcData = srcImg.LockBits(
 				new Rectangle(0, 0, width, height),
-			    ImageLockMode.ReadOnly, srcImg.PixelFormat);
+			    ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
 
 			// create new image
 			Bitmap dstImg = new Bitmap(width, height, PixelFormat.Format24bppRgb);
@@ -123,9 +123,8 @@ namespace Velnefen
 							dst[RGB.B] = (byte) Math.Min(255, Math.Max(0, src[RGB.B] + rand.Next(amount) - amount / 2));
 						}
 					}
-					// The stride padding is computed from the source and applied to both pointers,
-					// so a source whose row size differs from the 24-bit destination misaligns
-					// rows.
+					// The source is locked as 24-bit like the destination, so one stride padding
+					// serves both pointers.
 					src += offset;
 					dst += offset;
 				}
