@@ -17,5 +17,14 @@ namespace Velnefen.Tests
             Assert.Equal(0xFF0000, Images.Rgb(dst, 2, 5));
             Assert.Equal(0x0000FF, Images.Rgb(dst, 11, 5));
         }
+
+        [Fact]
+        public void MonochromeHalftoneOfWhiteStaysWhiteWhenTheSizeDividesTheImage()
+        {
+            Bitmap dst = new Halftone(HalftoneType.Monochrome, 10, Color.White, Color.Black).Apply(Images.Solid(Color.White, 20, 20));
+
+            Assert.Equal(0xFFFFFF, Images.Rgb(dst, 19, 10));
+            Assert.Equal(0xFFFFFF, Images.Rgb(dst, 10, 19));
+        }
     }
 }

@@ -186,10 +186,9 @@ namespace Velnefen
                 PixelFormat.Format24bppRgb);
             // Bytes of row padding that follow each row in the locked data.
             int offset = srcData.Stride - width * 3;
-            // One cell per block plus one extra per axis for the remainder strip. Width 25 and
-            // size 10 give 3 columns, the last covering 5 pixels. When width divides evenly, the
-            // extra column receives no pixels and its sums stay 0.
-            this.Mean = new int[width / this.size + 1, height / this.size + 1, 3];
+            // One cell per block, rounded up so a remainder strip gets its own cell. Width 25 and
+            // size 10 give 3 columns, the last covering 5 pixels; width 20 gives 2 full columns.
+            this.Mean = new int[(width + this.size - 1) / this.size, (height + this.size - 1) / this.size, 3];
             int blockX = 0;
             int blockY = 0;
             byte* src = (byte*)srcData.Scan0.ToPointer();
@@ -212,13 +211,12 @@ namespace Velnefen
             //calculate Mean
             int s = Math.Max(1, this.size * this.size);
             // Pixel count of a right-edge block that spans the full block height. Size 10 and
-            // width 25 give 10 * 5 = 50. Max(1, ...) keeps the divisor non-zero when there is no
-            // remainder, since that cell's sum is 0 anyway.
-            int rightColumnCount = Math.Max(1, this.size * (width % this.size));
-            int bottomRowCount = Math.Max(1, this.size * (height % this.size));
+            // width 25 give 10 * 5 = 50; width 20 gives a full 10 * 10.
+            int rightColumnCount = this.size * ((width - 1) % this.size + 1);
+            int bottomRowCount = this.size * ((height - 1) % this.size + 1);
             // The bottom-right cell holds only the remainder of both axes: width 25 and height 23
             // with size 10 give 5 * 3 = 15 pixels.
-            int blockCount = Math.Max(1, (width % this.size) * (height % this.size));
+            int blockCount = ((width - 1) % this.size + 1) * ((height - 1) % this.size + 1);
             int count = s;
             int monoValue = 0;
             for (blockX = 0; blockX < this.Mean.GetLength(0); blockX++)
