@@ -26,5 +26,14 @@ namespace Velnefen.Tests
             Assert.Equal(0xFFFFFF, Images.Rgb(dst, 19, 10));
             Assert.Equal(0xFFFFFF, Images.Rgb(dst, 10, 19));
         }
+
+        [Fact]
+        public void ParamNamesLeaveTheChosenTypeAlone()
+        {
+            Halftone halftone = new Halftone(HalftoneType.Monochrome, 4, Color.White, Color.Black);
+
+            Assert.Equal("Pixelate", halftone.GetParamName(3));
+            Assert.Equal(HalftoneType.Monochrome, halftone.Type);
+        }
     }
 }

@@ -16,5 +16,14 @@ namespace Velnefen.Tests
 
             Assert.True(Images.Same(src, new Noise(0, false).Apply(src)));
         }
+
+        [Fact]
+        public void ParamNamesLeaveTheChosenAmountAlone()
+        {
+            Noise noise = new Noise(20, false);
+
+            Assert.Equal("Amount = 100", noise.GetParamName(19));
+            Assert.Equal(20, noise.Amount);
+        }
     }
 }

@@ -78,15 +78,14 @@ namespace Velnefen
 
         public override string GetParamName(int index)
         {
-            // Reuses SetParam for the index mapping, so this also assigns Type.
-            this.SetParam(index);
-            switch (this.Type)
+            // Names the type that SetParam would choose for the index, and leaves Type as it is.
+            switch (index)
             {
-                case HalftoneType.Color:
+                case 0:
                     return "Color";
-                case HalftoneType.Monochrome:
+                case 1:
                     return "Monochrome";
-                case HalftoneType.Overlay:
+                case 2:
                     return "Overlay";
                 default:
                     return "Pixelate";

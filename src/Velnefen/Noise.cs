@@ -176,9 +176,8 @@ namespace Velnefen
 		/// Get the name of the parameter.
 		/// </summary>
 		public override string GetParamName(int index) {
-			// Changes the current amount as a side effect before naming it.
-			SetParam(index);
-			return "Amount = " + Amount.ToString();
+			// Names the amount that SetParam would set for the index, and leaves Amount as it is.
+			return "Amount = " + (5 + (5 * index)).ToString();
 		}
     }
 }
