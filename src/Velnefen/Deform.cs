@@ -115,8 +115,8 @@ namespace Velnefen
                     float num2 = (float) fp[x1, index].Y;
                     // Coordinates are wrapped into the image, so a map value of width + 3 reads
                     // column 3.
-                    int num3 = (int) x2 % width;
-                    int num4 = (int) num2 % height;
+                    int num3 = (int) System.Math.Floor((double) x2) % width;
+                    int num4 = (int) System.Math.Floor((double) num2) % height;
                     if (num3 < 0)
                         num3 = width + num3;
                     if (num4 < 0)

@@ -99,6 +99,8 @@ namespace Velnefen
 
         public Halftone(HalftoneType type, int size, Color backColor, Color foreColor)
         {
+            // A size outside 2..100 is ignored by the setter, so the default size stays.
+            this.Init();
             this.Type = type;
             this.Size = size;
             this.Opacity = 100;

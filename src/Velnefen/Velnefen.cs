@@ -197,6 +197,18 @@ public class SolidColor : Filter
             hatchBrush.Dispose ();
             hatchBrush = null;
         }
+
+        if (imgBrush != null)
+        {
+            imgBrush.Dispose ();
+            imgBrush = null;
+        }
+
+        if (image != null)
+        {
+            image.Dispose ();
+            image = null;
+        }
     }
 
     public override Bitmap Apply(Bitmap srcImg)
