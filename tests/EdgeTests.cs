@@ -46,6 +46,20 @@ namespace Velnefen.Tests
         }
 
         [Fact]
+        public void SobelTakesAn8bppGrayImageAndA32bppImage()
+        {
+            foreach (Bitmap src in new[] { new GrayscaleRMY().Apply(BlurTests.Edge()), new Bitmap(BlurTests.Edge()) })
+            {
+                Bitmap dst = new Sobel().Apply(src);
+
+                Assert.Equal(0, Gray(dst, 7));
+                Assert.Equal(0, Gray(dst, 8));
+                Assert.Equal(255, Gray(dst, 3));
+                Assert.Equal(255, Gray(dst, 12));
+            }
+        }
+
+        [Fact]
         public void LaplaceBlackensFlatAreasAndLightsTheBrightSideOfAnEdge()
         {
             Bitmap dst = new Laplace().Apply(BlurTests.Edge());

@@ -39,7 +39,9 @@ namespace Velnefen
             int width = srcImg.Width;
             int height = srcImg.Height;
 
-            PixelFormat fmt = srcImg.PixelFormat;
+            // SobelX and SobelY always give 24bpp RGB, whatever the source format, so the
+            // gradients and the result are all locked and stepped as 24bpp.
+            PixelFormat fmt = PixelFormat.Format24bppRgb;
 
             // create destination image
             Bitmap dstImage = new Bitmap(width, height, fmt);
@@ -51,7 +53,7 @@ namespace Velnefen
             //first compute the x - gradient
             SobelX sobelX = new SobelX();
             // Both gradient passes read srcImg, and their results are locked below with srcImg's
-            // size and format.
+            // size.
             Bitmap Dx = sobelX.Apply(srcImg);
             sobelX = null;
 
