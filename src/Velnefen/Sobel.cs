@@ -111,8 +111,10 @@ namespace Velnefen
                 dest += offset;
             }
 
-            // unlock destination images
+            // unlock destination and gradient images
             dstImage.UnlockBits(dstData);
+            Dx.UnlockBits(dxData);
+            Dy.UnlockBits(dyData);
 
             // Only dstImage is passed on, so both gradient bitmaps are released here before
             // brushing.
