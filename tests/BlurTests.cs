@@ -71,6 +71,20 @@ namespace Velnefen.Tests
         }
 
         [Fact]
+        public void BlursOfAn8bppGrayImageMatchThoseOfItsRgbCopy()
+        {
+            Bitmap gray8 = new GrayscaleRMY().Apply(Columns(x => x < 6 ? 100 : x < 11 ? 110 : 255));
+
+            foreach (Filter blur in new Filter[] { new ThresholdBlur(20, 20), new Mean(3) })
+            {
+                Bitmap dst = blur.Apply(gray8);
+
+                Assert.Equal(PixelFormat.Format8bppIndexed, dst.PixelFormat);
+                Assert.True(Images.Same(blur.Apply(new Bitmap(gray8)), dst));
+            }
+        }
+
+        [Fact]
         public void KernelsWiderThanTheImageKeepAFlatImageFlat()
         {
             Assert.Equal(0x646464, Images.Rgb(new Mean(41).Apply(Images.Solid(Color.FromArgb(100, 100, 100), 25, 25)), 12, 12));

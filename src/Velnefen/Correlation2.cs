@@ -63,6 +63,9 @@ namespace Velnefen
 			BitmapData bd = srcImg.LockBits( new Rectangle(0, 0, width, height), 
 				ImageLockMode.ReadOnly, pxf );
 			Bitmap dstImg = new Bitmap( width, height, pxf );
+			// An 8bpp result keeps the source's palette, so its levels read as before.
+			if (pxf == PixelFormat.Format8bppIndexed)
+				dstImg.Palette = srcImg.Palette;
 			BitmapData bdDst = dstImg.LockBits( new Rectangle(0, 0, width, height), 
 				ImageLockMode.ReadWrite, pxf );
 			int ps = (pxf == PixelFormat.Format8bppIndexed) ? 1 : 3;
@@ -193,6 +196,8 @@ namespace Velnefen
 			BitmapData bd = srcImg.LockBits( new Rectangle(0, 0, width, height), 
 				ImageLockMode.ReadOnly, pxf );
 			Bitmap dstImg = new Bitmap( width, height, pxf );
+			if (pxf == PixelFormat.Format8bppIndexed)
+				dstImg.Palette = srcImg.Palette;
 			BitmapData bdDst = dstImg.LockBits( new Rectangle(0, 0, width, height), 
 				ImageLockMode.ReadWrite, pxf );
 			int ps = (pxf == PixelFormat.Format8bppIndexed) ? 1 : 3;

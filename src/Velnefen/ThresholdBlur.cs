@@ -192,19 +192,26 @@ namespace Velnefen
 				new Rectangle( 0, 0, width, height ),
 				ImageLockMode.ReadOnly, PF );
 
-			// create new image
+			// create new image; an 8bpp result keeps the source's palette
 			Bitmap dstImg = new Bitmap( width, height, PF );
+			if ( PF == PixelFormat.Format8bppIndexed ) { dstImg.Palette = srcImg.Palette; }
 
 			// lock destination bitmap data
 			BitmapData dstData = dstImg.LockBits(
 				new Rectangle( 0, 0, width, height ),
 				ImageLockMode.ReadWrite, PF );
 
+			// Bytes per pixel. For 8bpp all three channel indices point at the same byte, so one
+			// value is filtered three times.
+			int	ps = ( PF == PixelFormat.Format8bppIndexed ) ? 1 : 3;
+			int	cR = ( ps == 1 ) ? 0 : 2;
+			int	cG = ( ps == 1 ) ? 0 : 1;
+
 			// raw data
 			int	offset = srcData.Stride;
-			// The pointers already move width * 3 bytes per row, so only the row padding is
+			// The pointers already move width * ps bytes per row, so only the row padding is
 			// skipped here.
-			int	offsetDst = offset - width * 3;
+			int	offsetDst = offset - width * ps;
 
 			int  y;
 			int  x;
@@ -242,11 +249,11 @@ namespace Velnefen
 			for ( y = 0; y < height; y++, src += offsetDst, dst += offsetDst )
 			{
 				// for the left border of the image
-				for ( x = 0; x < halfSize; x++, src += 3, dst += 3 )
+				for ( x = 0; x < halfSize; x++, src += ps, dst += ps )
 				{
 					// initial values
-					int	r = src[2];
-					int	g = src[1];
+					int	r = src[cR];
+					int	g = src[cG];
 					int	b = src[0];
 
 					// The kernel index for neighbour i is j = hk + i = i - x + (size >> 1), so the
@@ -275,9 +282,9 @@ namespace Velnefen
 						j			= hk + i;
 						factor		= factors[j];
 
-						byte * p	= ( src + ( i - x ) * 3 );
+						byte * p	= ( src + ( i - x ) * ps );
 
-						n			= r - p[2];
+						n			= r - p[cR];
 						
 						// Each channel is tested separately. A neighbour counts only where its
 						// value is within the threshold of the centre's. The centre itself always
@@ -285,15 +292,15 @@ namespace Velnefen
 						if ((n >= -this.threshold) && (n <= this.threshold))
 						{
 							divisorR	+= factor;
-							dR			+= factor * p[2];
+							dR			+= factor * p[cR];
 						}
 
-						n			= g - p[1];
+						n			= g - p[cG];
 
 						if ((n >= -this.threshold) && (n <= this.threshold))
 						{
 							divisorG	+= factor;
-							dG		    += factor * p[1];
+							dG		    += factor * p[cG];
 						}
 
 						n			= b - p[0];
@@ -314,17 +321,17 @@ namespace Velnefen
 						dB /= divisorB;
 
 					// Clamps each channel to a byte before it is stored.
-					dst[2] = (dR > 255) ? (byte) 255 : ((dR < 0) ? (byte) 0: (byte) dR);
-					dst[1] = (dG > 255) ? (byte) 255 : ((dG < 0) ? (byte) 0: (byte) dG);
+					dst[cR] = (dR > 255) ? (byte) 255 : ((dR < 0) ? (byte) 0: (byte) dR);
+					dst[cG] = (dG > 255) ? (byte) 255 : ((dG < 0) ? (byte) 0: (byte) dG);
 					dst[0] = (dB > 255) ? (byte) 255 : ((dB < 0) ? (byte) 0: (byte) dB);
 				}
 
 				// process middle part of the line
-				for ( x = halfSize; x < width - halfSize; x++, src += 3, dst += 3 )
+				for ( x = halfSize; x < width - halfSize; x++, src += ps, dst += ps )
 				{
 					// initial values
-					int	r = src[2];
-					int	g = src[1];
+					int	r = src[cR];
+					int	g = src[cG];
 					int	b = src[0];
 
 					int	hk = (size >> 1) - x;
@@ -343,22 +350,22 @@ namespace Velnefen
 						j			= hk + i;
 						factor		= factors[j];
 
-						byte * p	= ( src + ( i - x ) * 3 );
+						byte * p	= ( src + ( i - x ) * ps );
 						
-						n			= r - p[2];
+						n			= r - p[cR];
 						
 						if ((n >= -this.threshold) && (n <= this.threshold))
 						{
 							divisorR	+= factor;
-							dR			+= factor * p[2];
+							dR			+= factor * p[cR];
 						}
 					
-						n			= g - p[1];
+						n			= g - p[cG];
 					
 						if ((n >= -this.threshold) && (n <= this.threshold))
 						{
 							divisorG	+= factor;
-							dG		    += factor * p[1];
+							dG		    += factor * p[cG];
 						}
 
 						n			= b - p[0];
@@ -378,17 +385,17 @@ namespace Velnefen
 					if ( divisorB != 0 )
 						dB /= divisorB;
 
-					dst[2] = (dR > 255) ? (byte) 255 : ((dR < 0) ? (byte) 0: (byte) dR);
-					dst[1] = (dG > 255) ? (byte) 255 : ((dG < 0) ? (byte) 0: (byte) dG);
+					dst[cR] = (dR > 255) ? (byte) 255 : ((dR < 0) ? (byte) 0: (byte) dR);
+					dst[cG] = (dG > 255) ? (byte) 255 : ((dG < 0) ? (byte) 0: (byte) dG);
 					dst[0] = (dB > 255) ? (byte) 255 : ((dB < 0) ? (byte) 0: (byte) dB);
 				}
 
 				// for the right border of the image
-				for ( x = width - halfSize; x < width; x++, src += 3, dst += 3 )
+				for ( x = width - halfSize; x < width; x++, src += ps, dst += ps )
 				{
 					// initial values
-					int	r = src[2];
-					int	g = src[1];
+					int	r = src[cR];
+					int	g = src[cG];
 					int	b = src[0];
 
 					int	hk = (size >> 1) - x;
@@ -411,22 +418,22 @@ namespace Velnefen
 					{
 						j			= hk + i;
 						factor		= factors[j];
-						byte * p	= ( src + ( i - x ) * 3 );
+						byte * p	= ( src + ( i - x ) * ps );
 						
-						n			= r - p[2];
+						n			= r - p[cR];
 						
 						if ((n >= -this.threshold) && (n <= this.threshold))
 						{
 							divisorR	+= factor;
-							dR			+= factor * p[2];
+							dR			+= factor * p[cR];
 						}
 					
-						n			= g - p[1];
+						n			= g - p[cG];
 					
 						if ((n >= -this.threshold) && (n <= this.threshold))
 						{
 							divisorG	+= factor;
-							dG		    += factor * p[1];
+							dG		    += factor * p[cG];
 						}
 
 						n			= b - p[0];
@@ -446,8 +453,8 @@ namespace Velnefen
 					if ( divisorB != 0 )
 						dB /= divisorB;
 
-					dst[2] = (dR > 255) ? (byte) 255 : ((dR < 0) ? (byte) 0: (byte) dR);
-					dst[1] = (dG > 255) ? (byte) 255 : ((dG < 0) ? (byte) 0: (byte) dG);
+					dst[cR] = (dR > 255) ? (byte) 255 : ((dR < 0) ? (byte) 0: (byte) dR);
+					dst[cG] = (dG > 255) ? (byte) 255 : ((dG < 0) ? (byte) 0: (byte) dG);
 					dst[0] = (dB > 255) ? (byte) 255 : ((dB < 0) ? (byte) 0: (byte) dB);
 				}
 			} //y
