@@ -152,6 +152,20 @@ namespace Velnefen.Tests
         }
 
         [Fact]
+        public void VariableBlurGrowsFromLeftToRightDownTheColumnsToo()
+        {
+            // Even rows black, odd rows white.
+            Bitmap src = Columns(x => x % 2 == 0 ? 0 : 255, 12, 16);
+            src.RotateFlip(RotateFlipType.Rotate90FlipNone);
+
+            Bitmap dst = new VariableBlur(10).Apply(src);
+
+            Assert.Equal(0, Gray(dst, 0, 6));
+            Assert.Equal(255, Gray(dst, 0, 7));
+            Assert.Equal(6 * 255 / 11, Gray(dst, 8, 6));
+        }
+
+        [Fact]
         public void FilterBlurSpreadsAnEdgeOverFourColumnsByOneFourSixFourOne()
         {
             Bitmap dst = Filter.FilterBlur(Edge());

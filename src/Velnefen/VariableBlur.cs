@@ -67,13 +67,15 @@ namespace Velnefen
 			// vertically. It is then turned back so the output keeps the input orientation.
 			srcImg = ApplyX(srcImg);
 			srcImg.RotateFlip(RotateFlipType.Rotate90FlipNone);
-			srcImg = ApplyX(srcImg);
+			srcImg = ApplyX(srcImg, true);
 			srcImg.RotateFlip(RotateFlipType.Rotate270FlipNone);
 			
 			return srcImg;
 		}
 		
-		protected unsafe Bitmap ApplyX( Bitmap srcImg )
+		/// <param name="turned">The image is turned a quarter clockwise, so the blur radius is
+		/// taken where the pixel lies in the unturned image: column y, row width - 1 - x.</param>
+		protected unsafe Bitmap ApplyX( Bitmap srcImg, bool turned = false )
 		{
 			// A zero radius needs no averaging. A copy is returned so the caller always gets a new
 			// bitmap.
@@ -143,7 +145,7 @@ namespace Velnefen
 				for ( int x = 0; x < width; x++ )
 				{
 					// calculate average
-					count	= (int) ( blurRadiusAt( x, y, width, height ) * radius );
+					count	= (int) ( ( turned ? blurRadiusAt( y, width - 1 - x, height, width ) : blurRadiusAt( x, y, width, height ) ) * radius );
 					// The window covers count pixels on each side plus the centre.
 					int	size	= count * 2 + 1;
 					int	outR	= 0;
