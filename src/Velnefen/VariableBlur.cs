@@ -65,9 +65,10 @@ namespace Velnefen
 		{
 			// The same horizontal pass runs on the image turned 90 degrees, which blurs it
 			// vertically. It is then turned back so the output keeps the input orientation.
-			srcImg = ApplyX(srcImg);
-			srcImg.RotateFlip(RotateFlipType.Rotate90FlipNone);
-			srcImg = ApplyX(srcImg, true);
+			Bitmap turned = ApplyX(srcImg);
+			turned.RotateFlip(RotateFlipType.Rotate90FlipNone);
+			srcImg = ApplyX(turned, true);
+			turned.Dispose();
 			srcImg.RotateFlip(RotateFlipType.Rotate270FlipNone);
 			
 			return srcImg;
