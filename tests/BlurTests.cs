@@ -102,6 +102,20 @@ namespace Velnefen.Tests
         }
 
         [Fact]
+        public void UnsharpMaskBlursANewImageOrRadiusAfreshAfterTheAmountIsSet()
+        {
+            Bitmap edge = Columns(x => x < 8 ? 64 : 192);
+            UnsharpMask filter = new UnsharpMask();
+            filter.Apply(edge);
+            filter.Amount = 20;
+
+            Assert.Equal(0x646464, Images.Rgb(filter.Apply(Images.Solid(Color.FromArgb(100, 100, 100))), 4, 4));
+            filter.Radius = 4;
+            filter.Amount = 20;
+            Assert.True(Images.Same(new UnsharpMask { Radius = 4 }.Apply(edge), filter.Apply(edge)));
+        }
+
+        [Fact]
         public void GlowAddsAFifthOfTheBlurToAFifthMoreOfTheImage()
         {
             Bitmap dst = new UnsharpMask(true).Apply(Images.Solid(Color.FromArgb(100, 100, 100)));

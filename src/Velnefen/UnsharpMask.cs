@@ -119,7 +119,7 @@ namespace Velnefen
                 if (value >= 0 && value <= 100)
                     amount = value;
                 // Every setter except Radius and NeonColor clears newRadius, so changing amount or
-                // threshold lets Apply reuse the cached blur.
+                // threshold lets Apply reuse the cached blur of the same image and radius.
                 newRadius = false;
             }
         }
@@ -244,6 +244,9 @@ namespace Velnefen
         }
 
         private Bitmap bmg = null;
+        // The image and radius bmg was blurred from; a different one rebuilds bmg.
+        private Bitmap bmgSource = null;
+        private int bmgRadius;
 
         public unsafe override Bitmap Apply(Bitmap srcImg)
         {
@@ -257,10 +260,10 @@ namespace Velnefen
             if(neonglow && newColor)
                 srcImg = FilterNeonGlow(srcImg);
 
-            // The cached blur bmg is rebuilt when the radius changed or neon is active, because
-            // the neon source differs each time. Otherwise an earlier blur is reused, which
-            // assumes the source image is the same one.
-            if(newRadius || neonglow || null == bmg)
+            // The cached blur bmg is rebuilt when the radius or the source image changed or neon
+            // is active, because the neon source differs each time. Otherwise an earlier blur of
+            // the same image is reused.
+            if(newRadius || neonglow || null == bmg || bmgSource != srcImg || bmgRadius != radius)
             {
                 if(null != bmg)
                 {
@@ -269,6 +272,8 @@ namespace Velnefen
                 }
                 Blur blur = new Blur(radius);
                 bmg=blur.Apply(srcImg);
+                bmgSource = srcImg;
+                bmgRadius = radius;
             }
             // This forces the next call to rebuild the blur unless a setter clears the flag in
             // between.
