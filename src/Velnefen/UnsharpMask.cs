@@ -257,8 +257,9 @@ namespace Velnefen
 
             // The neon pass runs only while newColor is set. Nothing here clears newColor, so in
             // practice the neon pass runs every time neon glow is on.
+            Bitmap neonImg = null;
             if(neonglow && newColor)
-                srcImg = FilterNeonGlow(srcImg);
+                srcImg = neonImg = FilterNeonGlow(srcImg);
 
             // The cached blur bmg is rebuilt when the radius or the source image changed or neon
             // is active, because the neon source differs each time. Otherwise an earlier blur of
@@ -367,7 +368,10 @@ namespace Velnefen
             dstImg.UnlockBits(dstData);
             srcImg.UnlockBits(srcData);
             
-            return ApplyBrush(srcImg, dstImg);
+            dstImg = ApplyBrush(srcImg, dstImg);
+            if (neonImg != null)
+                neonImg.Dispose();
+            return dstImg;
         }
     }	
 }
