@@ -85,6 +85,19 @@ namespace Velnefen.Tests
         }
 
         [Fact]
+        public void CorrelationOnAGrayscaleCopyBrushesTheResultOverTheColouredOriginal()
+        {
+            Correlation filter = new Correlation(new int[,] { { 0, 0, 0 }, { 0, 1, 0 }, { 0, 0, 0 } }, true, true, true, true);
+            filter.SetBrushIndex(1);
+
+            Bitmap dst = filter.Apply(Images.Solid(Color.Red));
+
+            // The mid-gray mask mixes the gray 54 of red half and half with the red source.
+            Assert.InRange(dst.GetPixel(4, 4).R, 153, 156);
+            Assert.InRange(dst.GetPixel(4, 4).G, 26, 28);
+        }
+
+        [Fact]
         public void KernelsWiderThanTheImageKeepAFlatImageFlat()
         {
             Assert.Equal(0x646464, Images.Rgb(new Mean(41).Apply(Images.Solid(Color.FromArgb(100, 100, 100), 25, 25)), 12, 12));

@@ -229,8 +229,10 @@ namespace Velnefen {
 			} // if
 			#region Beginning of Corellations
 
-			// srcImg is replaced by its grayscale version, and later steps read that version. With
-			// Grayscale on, all three channels are filtered whatever R, G and B say.
+			// srcImg is replaced by its grayscale version, and later steps read that version; the
+			// brush still blends with the original. With Grayscale on, all three channels are
+			// filtered whatever R, G and B say.
+			Bitmap orgImg = srcImg;
 			if(mgrayscale) {
 				Grayscale24bppRgb a = new Grayscale24bppRgb();
 				srcImg = a.Apply(srcImg);
@@ -344,7 +346,7 @@ namespace Velnefen {
 			result.UnlockBits(dstData);
 			srcImg.UnlockBits(srcData);
 			#endregion Ending of Filtering
-			return ApplyBrush(srcImg, result);
+			return ApplyBrush(orgImg, result);
 		} // Apply()
         #endregion Methods
 		#region variables
