@@ -345,6 +345,9 @@ namespace Velnefen {
 			} // unsafe
 			result.UnlockBits(dstData);
 			srcImg.UnlockBits(srcData);
+			if (srcImg != orgImg) {
+				srcImg.Dispose();
+			} // if
 			#endregion Ending of Filtering
 			return ApplyBrush(orgImg, result);
 		} // Apply()
