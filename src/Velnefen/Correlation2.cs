@@ -50,7 +50,9 @@ namespace Velnefen
 			srcImg = ApplyX(srcImg);
 			if (srcImg == null)
 				return null;
-			return ApplyY(srcImg);
+			Bitmap dstImg = ApplyY(srcImg);
+			srcImg.Dispose();
+			return dstImg;
 		}
 
 		public unsafe Bitmap ApplyX(Bitmap srcImg)
