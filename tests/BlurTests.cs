@@ -39,6 +39,23 @@ namespace Velnefen.Tests
         }
 
         [Fact]
+        public void ListingThePresetNamesKeepsTheChosenSettings()
+        {
+            Mean mean = new Mean(3);
+            ThresholdBlur thresholdBlur = new ThresholdBlur(20, 20);
+            UnsharpMask unsharpMask = new UnsharpMask();
+
+            for (int i = 0; i < 20; i++)
+                Assert.Equal("Radius = " + (3 + 2 * i), mean.GetParamName(i));
+            thresholdBlur.GetParamName(19);
+            unsharpMask.GetParamName(19);
+
+            Assert.Equal(85, Gray(mean.Apply(Edge()), 7));
+            Assert.Equal(20, thresholdBlur.Radius);
+            Assert.Equal(20, unsharpMask.Amount);
+        }
+
+        [Fact]
         public void ThresholdBlurSmoothsSmallStepsAndKeepsStrongEdges()
         {
             Bitmap src = Columns(x => x < 6 ? 100 : x < 11 ? 110 : 255);

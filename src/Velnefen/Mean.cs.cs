@@ -37,9 +37,8 @@ namespace Velnefen
 
 		public override String GetParamName(int index) 
 		{
-			// Changes the filter's radius as a side effect, not just the returned label.
-			SetParam(index);
-			return "Radius = " + Radius;
+			// Names the radius SetParam would set, and leaves the filter's own radius as it is.
+			return "Radius = " + (3+2*index);
 		}
 
 		public Mean()

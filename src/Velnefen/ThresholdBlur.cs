@@ -39,8 +39,7 @@ namespace Velnefen
 		public override void SetParam(int index)	{ Radius = 5 + 5 * index; }
 		public override string GetParamName(int index)
 		{
-			SetParam(index);
-			return "Radius = " + Radius.ToString();
+			return "Radius = " + (5 + 5 * index).ToString();
 		}
 		
 		/// <summary>

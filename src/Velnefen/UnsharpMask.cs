@@ -90,8 +90,7 @@ namespace Velnefen
 
         public override String GetParamName(int index)
         {
-            SetParam(index);
-            return "Amount = " + Amount.ToString();
+            return "Amount = " + (5  + 5  * index).ToString();
         }
 
         /// <summary>
