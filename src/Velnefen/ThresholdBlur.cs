@@ -158,7 +158,9 @@ namespace Velnefen
 				srcImg.RotateFlip(RotateFlipType.Rotate90FlipNone);
 				
 				// Blur in the X axis.
+				Bitmap turned = srcImg;
 				srcImg = ApplyX(srcImg);
+				turned.Dispose();
 				
 				// Take advantage of Microsoft's optimisations and rotate and flip instead.
 				srcImg.RotateFlip(RotateFlipType.Rotate270FlipNone);
