@@ -207,6 +207,8 @@ namespace Velnefen.Tests
             Assert.Equal(0, Gray(dst, 0, 6));
             Assert.Equal(255, Gray(dst, 0, 7));
             Assert.Equal(6 * 255 / 11, Gray(dst, 8, 6));
+            // A single row has nothing to blur down its columns.
+            Assert.Equal(0x646464, Images.Rgb(new VariableBlur(10).Apply(Columns(x => 100, 16, 1)), 15, 0));
         }
 
         [Fact]

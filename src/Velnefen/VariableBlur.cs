@@ -160,9 +160,9 @@ namespace Velnefen
 					{
 						int excess	= k - lastIndex;
 						int	lk	= lastIndex;
-						outR	+= ( accR[lk] - accR[lk - 1] ) * excess;
-						outG	+= ( accG[lk] - accG[lk - 1] ) * excess;
-						outB	+= ( accB[lk] - accB[lk - 1] ) * excess;
+						outR	+= ( accR[lk] - ( lk > 0 ? accR[lk - 1] : 0 ) ) * excess;
+						outG	+= ( accG[lk] - ( lk > 0 ? accG[lk - 1] : 0 ) ) * excess;
+						outB	+= ( accB[lk] - ( lk > 0 ? accB[lk - 1] : 0 ) ) * excess;
 						k		= lastIndex;
 					}
 
