@@ -45,9 +45,8 @@ namespace Velnefen
 
 		public override string GetParamName(int index)
 		{
-			// Listing a name also sets Amount to that entry's value.
-			SetParam(index);
-			return "Amount = " + Amount;
+			// Names the Amount that SetParam would set, and leaves the filter's own as it is.
+			return "Amount = " + (-200 + 15 * index);
 		}
 
 		public Bulge()

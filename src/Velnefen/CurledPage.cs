@@ -159,9 +159,8 @@ namespace Velnefen
 		/// Get the name of the parameter.
 		/// </summary>
 		public override string GetParamName(int index) {
-			// Sets the filter to that preset as a side effect before naming it.
-			SetParam(index);
-			return "Stretch = " + Stretch.ToString();
+			// Names the stretch that SetParam would set, and leaves the filter's own as it is.
+			return "Stretch = " + (10 + (4 * index)).ToString();
 		}
     }
 }

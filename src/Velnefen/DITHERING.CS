@@ -67,8 +67,8 @@ namespace Velnefen
 
     public override string GetParamName(int index)
     {
-      SetParam(index);
-      return Name();
+      // Names the method that SetParam would choose, and leaves this filter's method as it is.
+      return (method == -1) ? Name() : new Dithering(index).Name();
     }
 
     private int method = -1; // Ordered Dithering

@@ -25,8 +25,7 @@ namespace Velnefen
 
         public override string GetParamName(int index)
         {
-            this.SetParam(index);
-            return "Hue = " + (object)this.H;
+            return "Hue = " + (object)(15 * index);
         }
 
         public Hue() => this.Init();

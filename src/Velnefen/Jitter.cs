@@ -39,9 +39,7 @@ namespace Velnefen
 
 		public override string GetParamName(int index)
 		{
-			// Also sets Radius as a side effect.
-			SetParam(index);
-			return "Radius = " + Radius.ToString();
+			return "Radius = " + (1 + index*2).ToString();
 		}
 		private bool copyBefore = true;			// seed with original before jitter
 

@@ -46,8 +46,7 @@ namespace Velnefen
 
     public override string GetParamName(int index)
     {
-      SetParam(index);
-      return "Amount = " + Amount.ToString();
+      return "Amount = " + (-150 + 15 * index).ToString();
     }
 
     public Kaleidoscope()

@@ -36,8 +36,7 @@ namespace Velnefen
 
         public override string GetParamName(int index)
         {
-            this.SetParam(index);
-            return "Radius = " + (object)this.Radius;
+            return "Radius = " + (object)(2 + 2 * index);
         }
 
         public MotionBlur() => this.Init();

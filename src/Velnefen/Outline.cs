@@ -52,10 +52,8 @@ namespace Velnefen
 
         public override string GetParamName(int index)
         {
-            // This changes the filter's settings, so listing the names leaves the last listed
-            // preset applied.
-            SetParam(index);
-            return "Thickness = " + Radius + ", Intensity = " + Spread;
+            // Names the preset that SetParam would apply, and leaves the filter's settings as they are.
+            return "Thickness = " + (1 + index / 2) + ", Intensity = " + (20 + 2 * index);
         }
 
         public Outline()

@@ -71,12 +71,13 @@ namespace Velnefen
             }
         }
         /// <summary>
-        /// This calls SetParam, so reading a name also changes the current Red, Green and Blue.
+        /// Names the preset that SetParam would apply, and leaves the current Red, Green and Blue
+        /// as they are.
         /// </summary>
         public override string GetParamName(int index)
         {
-            SetParam(index);
-            return "Red = " + Red.ToString() + ", Green = " + Green.ToString() + ", Blue = " + Blue.ToString();
+            int value = -70 + 20 * (index % 8);
+            return "Red = " + (index < 8 ? value : 0).ToString() + ", Green = " + (index >= 8 && index < 16 ? value : 0).ToString() + ", Blue = " + (index >= 16 ? value : 0).ToString();
         }
         #endregion
 		#region Constructor

@@ -44,8 +44,7 @@ namespace Velnefen
 
 		public override string GetParamName(int index)
 		{
-			SetParam(index);
-			return "Percentage = " + Percentage;
+			return "Percentage = " + (100 - 5 * index);
 		}
 
 		public Sepia()

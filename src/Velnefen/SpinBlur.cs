@@ -39,10 +39,7 @@ namespace Velnefen {
         }
 
         public override string GetParamName(int index) {
-            // This sets Radius as a side effect, so after listing names the last listed radius is
-            // active.
-            SetParam(index);
-            return "Radius = " + Radius.ToString();
+            return "Radius = " + (2 + 2*index).ToString();
         }
 
         public SpinBlur() {

@@ -46,8 +46,7 @@ namespace Velnefen
 
         public override string GetParamName(int index)
         {
-            this.SetParam(index);
-            return "Threshold = " + (object)this.Min;
+            return "Threshold = " + (object)(50 + 5 * index);
         }
 
         public Threshold() => this.Init();

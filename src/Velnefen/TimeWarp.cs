@@ -24,8 +24,7 @@ namespace Velnefen
 
         public override string GetParamName(int index)
         {
-            this.SetParam(index);
-            return "Factor = " + (object)this.Factor;
+            return "Factor = " + (object)(2 + index);
         }
 
         public TimeWarp() => this.Init();

@@ -53,9 +53,8 @@ namespace Velnefen
 
         public override String GetParamName(int index)
         {
-            // Computing a preset's label also applies that preset to the filter.
-            SetParam(index);
-            return "Amount = " + Amount.ToString();
+            // Names the preset that SetParam would apply, and leaves the filter's amount as it is.
+            return "Amount = " + (-50 + 5 * index).ToString();
         }
 
         /// <summary>

@@ -588,10 +588,8 @@ public sealed class TileReflection : Filter
 
     public override string GetParamName(int index)
     {
-        // Listing a name sets Angle and Size through SetParam, so after listing, the filter keeps
-        // the values of the last index asked for.
-        SetParam (index);
-        return "Angle = " + Angle + ", Size = " + Size;
+        // Names the Angle and Size that SetParam would set, and leaves the filter's own as they are.
+        return "Angle = " + (-45 + 5 * index) + ", Size = " + (5 + 5 * index);
     }
     #endregion
 
@@ -783,8 +781,7 @@ public sealed class Swirl : Filter
 
     public override string GetParamName(int index)
     {
-        SetParam (index);
-        return "Degree = " + Degree;
+        return "Degree = " + (5 + 4 * index);
     }
     #endregion
 
