@@ -482,9 +482,9 @@ namespace Velnefen {
 		/// random MCGradient
 		/// </summary>
 		public void RandomColors(Random rand) {
-			// Only the active stops get new colours. Count is then reassigned to copy them into
-			// colors.
-			for (int i=0; i<count; ++i) {
+			// Every stop gets a new colour, so stops that a later, larger Count makes active are
+			// random too. Count is then reassigned to copy the active ones into colors.
+			for (int i=0; i<MAX_COLORS; ++i) {
 				COLORS[i] = Color.FromArgb(GetAlpha(), rand.Next(256), rand.Next(256), rand.Next(256));
 			}
 			Count = count;
