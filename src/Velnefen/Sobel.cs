@@ -71,7 +71,7 @@ namespace Velnefen
                 ImageLockMode.ReadOnly, fmt);
 
             // get source pixel's skip value
-            int offset = dxData.Stride - ((fmt == PixelFormat.Format8bppIndexed) ? width : width * 3);
+            int offset = dxData.Stride - width * 3;
 
             byte* px, py, dest;
             px = (byte*)dxData.Scan0.ToPointer();
