@@ -25,7 +25,7 @@ namespace Velnefen
 
         public override string GetParamName(int index)
         {
-            return "Hue = " + (object)(15 * index);
+            return "Hue = " + (15 * index);
         }
 
         public Hue() => this.Init();
@@ -44,38 +44,38 @@ namespace Velnefen
             int width = srcImg.Width;
             int height = srcImg.Height;
             Bitmap bmp = new Bitmap(width, height, PixelFormat.Format24bppRgb);
-            BitmapData bitmapdata1 = bmp.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
-            BitmapData bitmapdata2 = srcImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+            BitmapData dstData = bmp.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+            BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
             // Row padding comes from the source stride and is reused for the destination; both are
             // 24bpp bitmaps of the same width, which keeps the two strides equal.
-            int num1 = bitmapdata2.Stride - width * 3;
+            int offset = srcData.Stride - width * 3;
             RGB rgb = new RGB();
             HSL hsl = new HSL();
-            byte* pointer1 = (byte*) bitmapdata2.Scan0.ToPointer();
-            byte* pointer2 = (byte*) bitmapdata1.Scan0.ToPointer();
-            for (int index1 = 0; index1 < height; ++index1)
+            byte* src = (byte*) srcData.Scan0.ToPointer();
+            byte* dst = (byte*) dstData.Scan0.ToPointer();
+            for (int y = 0; y < height; ++y)
             {
-                for (int index2 = 0; index2 < width; ++index2)
+                for (int x = 0; x < width; ++x)
                 {
-                    rgb.Red = pointer1[2];
-                    rgb.Green = pointer1[1];
-                    rgb.Blue = *pointer1;
+                    rgb.Red = src[RGB.R];
+                    rgb.Green = src[RGB.G];
+                    rgb.Blue = src[RGB.B];
                     ColorConverter.RGB2HSL(rgb, hsl);
                     // Every pixel gets the same hue, so this is a colourise rather than a
                     // rotation; saturation and luminance are kept from the source pixel.
                     hsl.Hue = this.h;
                     ColorConverter.HSL2RGB(hsl, rgb);
-                    pointer2[2] = rgb.Red;
-                    pointer2[1] = rgb.Green;
-                    *pointer2 = rgb.Blue;
-                    pointer1 += 3;
-                    pointer2 += 3;
+                    dst[RGB.R] = rgb.Red;
+                    dst[RGB.G] = rgb.Green;
+                    dst[RGB.B] = rgb.Blue;
+                    src += 3;
+                    dst += 3;
                 }
-                pointer1 += num1;
-                pointer2 += num1;
+                src += offset;
+                dst += offset;
             }
-            bmp.UnlockBits(bitmapdata1);
-            srcImg.UnlockBits(bitmapdata2);
+            bmp.UnlockBits(dstData);
+            srcImg.UnlockBits(srcData);
             return this.ApplyBrush(srcImg, bmp);
         }
     }
