@@ -59,29 +59,29 @@ namespace Velnefen
         {
             // The hue result is an intermediate bitmap owned here, so it is disposed once
             // saturation has produced its own copy.
-            Bitmap bitmap = hueModifier.Apply(srcImg);
-            Bitmap bitmap2 = saturationCorrection.Apply(bitmap);
-            bitmap.Dispose();
-            bitmap = null;
+            Bitmap hueImg = hueModifier.Apply(srcImg);
+            Bitmap dstImg = saturationCorrection.Apply(hueImg);
+            hueImg.Dispose();
+            hueImg = null;
             // The original source is passed to the brush, not the hue-shifted image, so unbrushed
             // areas keep the untouched pixels.
-            return ApplyBrush(srcImg, bitmap2);
+            return ApplyBrush(srcImg, dstImg);
         }
 
         public override void Open(string file)
         {
            // Settings text holds hue first and saturation second; fewer than two parts throws on
            // index.
-           string[] s1 = FilterIO.Split(file);
-           this.Hue = int.Parse(s1[0]);
-           this.AdjustValue = double.Parse(s1[1]);
+           string[] parts = FilterIO.Split(file);
+           this.Hue = int.Parse(parts[0]);
+           this.AdjustValue = double.Parse(parts[1]);
         }
 
         public override string Save()
         {
-           FilterIO FilterIO = new FilterIO();
+           FilterIO fio = new FilterIO();
            // Field order must match Open: hue, separator, then saturation.
-           return FilterIO.SaveInt1(this.Hue) + FilterIO.SEPERATOR + this.AdjustValue.ToString();
+           return fio.SaveInt1(this.Hue) + fio.SEPERATOR + this.AdjustValue.ToString();
         }
     }
 }
