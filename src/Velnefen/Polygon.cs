@@ -77,21 +77,21 @@ namespace Velnefen
 		{
 			// The text format is a count, then count points, then count types, split by FilterIO.
 			// A short or malformed string throws from here, because there is no catch.
-			string[] str = FilterIO.Split( file );
-			int index = 0;
-			int length = int.Parse( str[index] );
-			index++;
+			string[] parts = FilterIO.Split( file );
+			int pos = 0;
+			int length = int.Parse( parts[pos] );
+			pos++;
 			points = new PointF[length];
 			for ( int i=0; i<length; i++ )
 			{
-				points[i] = FilterIO.StringToPointF( str[index] );
-				index++;
+				points[i] = FilterIO.StringToPointF( parts[pos] );
+				pos++;
 			}
 			types = new int[length];
 			for ( int i=0; i<length; i++ )
 			{
-				types[i] = int.Parse( str[index] );
-				index++;
+				types[i] = int.Parse( parts[pos] );
+				pos++;
 			}
 			UpdateBounds();
 		}
@@ -100,17 +100,17 @@ namespace Velnefen
 			string str = "";
 			try
 			{
-				FilterIO g = new FilterIO();
-				str = g.SaveInt1( points.Length )+g.SEPERATOR;
+				FilterIO fio = new FilterIO();
+				str = fio.SaveInt1( points.Length )+fio.SEPERATOR;
 				for ( int i=0; i<points.Length; i++ )
 				{
-					str += g.SavePointF( points[i] )+g.SEPERATOR;
+					str += fio.SavePointF( points[i] )+fio.SEPERATOR;
 				}
 				for ( int i=0; i<points.Length; i++ )
 				{
 					// The separator is left off after the last type, matching the layout that Open
 					// reads.
-					str += g.SaveInt1( types[i] ) + ((i==points.Length-1)?"":g.SEPERATOR);
+					str += fio.SaveInt1( types[i] ) + ((i==points.Length-1)?"":fio.SEPERATOR);
 				}
 			}
 			catch
@@ -138,7 +138,6 @@ namespace Velnefen
 
 				try
 				{
-					FilterIO f = new FilterIO();
 					string str = "";
 					if ( save )
 					{
@@ -151,21 +150,21 @@ namespace Velnefen
 						// An empty Points string leaves the current points and types as they are.
 						if ( str.Length != 0 )
 						{
-							string[] d = FilterIO.Split( str );
-							int index = 0;
-							int length = int.Parse( d[index] );
-							index++;
+							string[] parts = FilterIO.Split( str );
+							int pos = 0;
+							int length = int.Parse( parts[pos] );
+							pos++;
 							points = new PointF[length];
 							for ( int i=0; i<length; i++ )
 							{
-								points[i] = FilterIO.StringToPointF( d[index] );
-								index++;
+								points[i] = FilterIO.StringToPointF( parts[pos] );
+								pos++;
 							}
 							types = new int[length];
 							for ( int i=0; i<length; i++ )
 							{
-								types[i] = int.Parse( d[index] );
-								index++;
+								types[i] = int.Parse( parts[pos] );
+								pos++;
 							}
 						}
 					}
@@ -428,14 +427,14 @@ namespace Velnefen
 				{
 					// Only anchors count toward the minimum of three. Handles do not, so a curved
 					// triangle cannot lose a corner.
-					int length = 0;
+					int anchors = 0;
 					for ( int i=0; i<points.Length; i++ )
 					{
 						if ( IsPoint( i ) )
-							length++;
+							anchors++;
 					}
 
-					if ( length < 3 )
+					if ( anchors < 3 )
 						return;
 
 					Index = bezierindex;
@@ -447,8 +446,8 @@ namespace Velnefen
 				}
 
 				int a = 0;
-				int length2 = points.Length;
-				PointF[] p = new PointF[length2-1];
+				int length = points.Length;
+				PointF[] p = new PointF[length-1];
 				int[] t = new int[p.Length];
 				
 				for ( int i=0; i<points.Length; i++ )
@@ -470,10 +469,10 @@ namespace Velnefen
 							// being removed. That covers the handles just before and after it, two
 							// steps away across a handle pair, and the wrap-around handles at the
 							// end when the anchor is index 0. Every other handle is copied.
-							if ( ( (i != length2-1) || !(index == 0) ) &&
-								 ( (i != length2-2) || !(types[length2-1] == 0) || !(index == 0) ) &&
-								 ( (i+2 >= length2) || !(types[i+1] == 0) || !(IsPoint(i+2)) || !(i+2 == index) ) &&
-								 ( (i+1 >= length2) || !(IsPoint(i+1)) || !(i+1 == index) ) &&
+							if ( ( (i != length-1) || !(index == 0) ) &&
+								 ( (i != length-2) || !(types[length-1] == 0) || !(index == 0) ) &&
+								 ( (i+2 >= length) || !(types[i+1] == 0) || !(IsPoint(i+2)) || !(i+2 == index) ) &&
+								 ( (i+1 >= length) || !(IsPoint(i+1)) || !(i+1 == index) ) &&
 								 ( (i-1 < 0) || !(IsPoint(i-1)) || !(i-1 == index) ) &&
 								 ( (i-2 < 0) || !(types[i-1] == 0) || !(IsPoint(i-2)) || !(i-2 == index) ) )
 							{
