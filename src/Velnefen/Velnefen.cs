@@ -295,12 +295,11 @@ public class SolidColor : Filter
         FilterIO	fio	= new FilterIO();
         // The field order must match Open: fore colour, back colour, hatch name, opacity and
         // solid, image name, use-image flag.
-        String		s =  fio.SaveColor2		(ForeColor, BackColor)
+        return fio.SaveColor2		(ForeColor, BackColor)
             +fio.SEPERATOR+Enum.GetName(typeof(HatchStyle), hatchStyle)
             +fio.SEPERATOR+fio.SaveInt1Bool1(Opacity, Solid)
             +fio.SEPERATOR+imageName
             +fio.SEPERATOR+fio.SaveBool1	(UseImage);
-        return s;
     }
 }
 
@@ -480,9 +479,9 @@ public class HueModifier : Filter
                 for (int x=0;x<width;x++)
                 {
                     # region Do Your Operation Here!
-                    rgb.Red	 = (byte)src[RGB.R];
-                    rgb.Green = (byte)src[RGB.G];
-                    rgb.Blue  = (byte)src[RGB.B];
+                    rgb.Red	 = src[RGB.R];
+                    rgb.Green = src[RGB.G];
+                    rgb.Blue  = src[RGB.B];
 
                     ColorConverter.RGB2HSL (rgb, hsl);
 
@@ -835,7 +834,7 @@ public sealed class Swirl : Filter
                     double radius = Math.Sqrt ((double)(dx * dx + dy * dy));
                     // The extra rotation grows linearly with distance from the centre: degree 8 at
                     // radius 100 adds 0.8 radians.
-                    double angle2 = angle1 + ((double) degree) * (double) radius / 1000.0;
+                    double angle2 = angle1 + ((double) degree) * radius / 1000.0;
 
                     double newX = center.X + radius * Math.Cos (angle2);
                     // Each axis falls back to the pixel's own coordinate separately when the
