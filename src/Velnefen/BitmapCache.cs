@@ -10,11 +10,11 @@ namespace Velnefen
     {
         private const int MAX = 100;
         private int count;
-        private Bitmap[] bmp = new Bitmap[100];
-        private string[] txt = new string[100];
-        private string[] fam = new string[100];
-        private int[] siz = new int[100];
-        private Color[] col = new Color[100];
+        private Bitmap[] bmp = new Bitmap[MAX];
+        private string[] txt = new string[MAX];
+        private string[] fam = new string[MAX];
+        private int[] siz = new int[MAX];
+        private Color[] col = new Color[MAX];
 
         /// <summary>
         /// Disposes every held bitmap, so callers must not use bitmaps returned by Get after Clear.
@@ -36,19 +36,19 @@ namespace Velnefen
             // When full, new bitmaps are silently not stored and stay owned by the caller.
             if (this.count == 99 || bitmap == null)
                 return;
-            bool flag = false;
+            bool duplicate = false;
             for (int index = 0; index < this.count; ++index)
             {
                 // Colour matches on RGB only; alpha is ignored, so two colours differing only in
                 // transparency count as the same key.
-                if (this.txt[index] == text && (int) this.col[index].R == (int) color.R && (int) this.col[index].G == (int) color.G && (int) this.col[index].B == (int) color.B && this.fam[index] == familyName && this.siz[index] == size)
+                if (this.txt[index] == text && this.col[index].R == color.R && this.col[index].G == color.G && this.col[index].B == color.B && this.fam[index] == familyName && this.siz[index] == size)
                 {
-                    flag = true;
+                    duplicate = true;
                     break;
                 }
             }
             // On a duplicate key the new bitmap is not kept and the cache does not dispose it.
-            if (flag)
+            if (duplicate)
                 return;
             this.bmp[this.count] = bitmap;
             this.txt[this.count] = text;
@@ -69,17 +69,17 @@ namespace Velnefen
                 if (this.txt[index] == text && this.bmp[index] != null)
                     return this.bmp[index];
             }
-            return (Bitmap) null;
+            return null;
         }
 
         public Bitmap Get(string text, Color color, string familyName, int size)
         {
             for (int index = 0; index < this.count; ++index)
             {
-                if (this.txt[index] == text && (int) this.col[index].R == (int) color.R && (int) this.col[index].G == (int) color.G && (int) this.col[index].B == (int) color.B && this.fam[index] == familyName && this.siz[index] == size && this.bmp[index] != null)
+                if (this.txt[index] == text && this.col[index].R == color.R && this.col[index].G == color.G && this.col[index].B == color.B && this.fam[index] == familyName && this.siz[index] == size && this.bmp[index] != null)
                     return this.bmp[index];
             }
-            return (Bitmap) null;
+            return null;
         }
     }
 }
