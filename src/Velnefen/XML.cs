@@ -30,7 +30,7 @@ namespace Velnefen
 
             try
             {
-                xmlElement = (XmlElement)xmlDoc.CreateElement("", name, "");
+                xmlElement = xmlDoc.CreateElement("", name, "");
 
                 XmlText xmlText = xmlDoc.CreateTextNode(text);
                 xmlElement.AppendChild(xmlText);
