@@ -92,11 +92,11 @@ namespace Velnefen
         /// </summary>
         private static RegistryKey CreateSettingsKey(bool writable)
         {
-            RegistryKey software = Registry.CurrentUser;
+            RegistryKey currentUser = Registry.CurrentUser;
             RegistryKey key = null;
             try
             {
-                key = software.OpenSubKey(Settings.hkcuKey, writable);
+                key = currentUser.OpenSubKey(Settings.hkcuKey, writable);
             }
             catch (Exception)
             {
@@ -106,7 +106,7 @@ namespace Velnefen
             {
                 try
                 {
-                    key = software.CreateSubKey(Settings.hkcuKey);
+                    key = currentUser.CreateSubKey(Settings.hkcuKey);
                 }
                 catch (Exception)
                 {
