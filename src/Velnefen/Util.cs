@@ -240,13 +240,11 @@ namespace Velnefen
         public static string GetDefaultBrowser()
         {
             string strRet = string.Empty;
-            RegistryKey rkCU = null;
+            RegistryKey commandKey = null;
             try
             {
-                RegistryKey rkClasses = Registry.ClassesRoot;
-
-                rkCU = rkClasses.OpenSubKey("HTTP\\shell\\open\\command", false);
-                strRet = rkCU.GetValue(null).ToString().ToLower().Replace("\"", "");
+                commandKey = Registry.ClassesRoot.OpenSubKey("HTTP\\shell\\open\\command", false);
+                strRet = commandKey.GetValue(null).ToString().ToLower().Replace("\"", "");
                 if (!strRet.EndsWith("exe"))
                 {
                     strRet = strRet.Substring(0, strRet.LastIndexOf(".exe") + 4);
@@ -255,8 +253,8 @@ namespace Velnefen
             finally
             {
                 // The key is closed even when reading it throws.
-                if (rkCU != null)
-                    rkCU.Close();
+                if (commandKey != null)
+                    commandKey.Close();
             }
             return strRet;
         }
