@@ -627,20 +627,20 @@ namespace Velnefen {
 		/// <param name="color">Color of dots.</param>
 		/// <param name="size">Size of dots.</param>
 		public Bitmap GetStripes(Bitmap srcImg, LichStyle lichStyle, Color color, int size) {
-			Shape stripesImg = new Shape(0);
-			stripesImg.Type = ShapeType.Stripes1;
+			Shape stripes = new Shape(0);
+			stripes.Type = ShapeType.Stripes1;
 			// Stripes1 slants at 60 degrees; any other stripe style slants at 120.
-			stripesImg.Angle = lichStyle == LichStyle.Stripes1 ? 60 : 120;
-			stripesImg.Background = true;
-			stripesImg.Color1 = color;
-			stripesImg.Color2 = Color.White;
+			stripes.Angle = lichStyle == LichStyle.Stripes1 ? 60 : 120;
+			stripes.Background = true;
+			stripes.Color1 = color;
+			stripes.Color2 = Color.White;
 			// The count scales with image width over size, e.g. width 800 and size 10 give 160.
 			// Size 0 throws DivideByZeroException.
-			stripesImg.Count = 2 * srcImg.Width / size;
-		    Bitmap result = stripesImg.Apply(srcImg);
+			stripes.Count = 2 * srcImg.Width / size;
+		    Bitmap result = stripes.Apply(srcImg);
 		    // The Shape is disposed once its bitmap exists; the returned bitmap belongs to the
 		    // caller.
-		    stripesImg.Dispose();
+		    stripes.Dispose();
 		    return result;
 		}
 		/// <summary>
@@ -650,21 +650,21 @@ namespace Velnefen {
 		/// <param name="color">Color of dots.</param>
 		/// <param name="size">Size of dots.</param>
 		public Bitmap GetDots(Bitmap srcImg, Color color, int size) {
-			Shape dotsImg = new Shape(0);
-			dotsImg.Type = ShapeType.Ellipse;
-			dotsImg.Angle = 0;
-			dotsImg.Background = true;
-			dotsImg.Border = false;
-			dotsImg.Color1 = color;
-			dotsImg.Color2 = color;
-			dotsImg.Color3 = Color.White;
+			Shape dots = new Shape(0);
+			dots.Type = ShapeType.Ellipse;
+			dots.Angle = 0;
+			dots.Background = true;
+			dots.Border = false;
+			dots.Color1 = color;
+			dots.Color2 = color;
+			dots.Color3 = Color.White;
 			// Half the stripe count for the same size, e.g. width 800 and size 10 give 80. Size 0
 			// throws DivideByZeroException.
-			dotsImg.Count = srcImg.Width / size;
-			dotsImg.Width = dotsImg.Height = 80;
-			dotsImg.Shift = true;
-		    Bitmap result = dotsImg.Apply(srcImg);
-		    dotsImg.Dispose();
+			dots.Count = srcImg.Width / size;
+			dots.Width = dots.Height = 80;
+			dots.Shift = true;
+		    Bitmap result = dots.Apply(srcImg);
+		    dots.Dispose();
 		    return result;
 		}
 
@@ -681,18 +681,18 @@ namespace Velnefen {
             #region Beginning of Lichtenstein
 			int width = srcImg.Width;
 			int height = srcImg.Height;
-			Bitmap resultImg1 = null;
+			Bitmap gammaImg = null;
 			// Gamma 100 is the identity, so the image is only copied.
 			if (gamma != 100) {
 				GammaCorrection gammaCorrection = new GammaCorrection(gamma / 100.0);
-				resultImg1 = gammaCorrection.Apply(srcImg);
+				gammaImg = gammaCorrection.Apply(srcImg);
 				gammaCorrection.Dispose();
 				gammaCorrection = null;
 			}
 			else {
 				// A copy is taken so it can be locked and disposed without touching the caller's
 				// bitmap.
-				resultImg1 = (Bitmap) srcImg.Clone();
+				gammaImg = (Bitmap) srcImg.Clone();
 			} // if
 			// create new image, with alpha, because MakeTransparent in libgdiplus keys out a colour
 			// only in a bitmap that has an alpha channel
@@ -700,9 +700,9 @@ namespace Velnefen {
 			// lock destination bitmap data
 			BitmapData dstData = result.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
 			// lock source bitmap data
-			BitmapData srcData = resultImg1.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+			BitmapData srcData = gammaImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
 			// Row padding in bytes at the end of each source row.
-			int srcAdd = srcData.Stride - width * 3;
+			int rowPadding = srcData.Stride - width * 3;
 
 			// processing start
 			#endregion Ending of Lichtenstein
@@ -761,15 +761,15 @@ namespace Velnefen {
 						src += 3;
 						dst += 3;
 					} // for
-                    src += srcAdd;
-					dst += srcAdd;
+                    src += rowPadding;
+					dst += rowPadding;
 				} // for
 			} // unsafe
 			result.UnlockBits(dstData);
 			// Unlock before Dispose; the gamma copy is not needed after classification.
-			resultImg1.UnlockBits(srcData);
-			resultImg1.Dispose();
-			resultImg1 = null;
+			gammaImg.UnlockBits(srcData);
+			gammaImg.Dispose();
+			gammaImg = null;
 			// Each call replaces the region of that colour with a dot or stripe pattern, and Solid
 			// regions stay flat. Yellow has no overlay call.
 			GetDots(ref result, skinStyle, skinColor, skinSize);
@@ -828,14 +828,14 @@ namespace Velnefen {
 				if (lichStyle == LichStyle.Solid) {
 					return;
 				}
-				Bitmap resultImg1 = null;
+				Bitmap patternImg = null;
 				if (lichStyle == LichStyle.Dots) {
-					resultImg1 = GetDots(dstImg, color, size);
+					patternImg = GetDots(dstImg, color, size);
 				} else {
-					resultImg1 = GetStripes(dstImg, lichStyle, color, size);
+					patternImg = GetStripes(dstImg, lichStyle, color, size);
 				} // if
-				if (resultImg1 != null) {
-					Graphics graphics = Graphics.FromImage(resultImg1);
+				if (patternImg != null) {
+					Graphics graphics = Graphics.FromImage(patternImg);
 					if (dstImg != null) {
 						// Pixels of exactly this colour become transparent, so the pattern shows
 						// through only where this region was painted and every other pixel covers
@@ -847,7 +847,7 @@ namespace Velnefen {
 					// The old bitmap is disposed and the caller's reference moves to the new one,
 					// which is why dstImg is passed by ref.
 					dstImg.Dispose();
-					dstImg = resultImg1;
+					dstImg = patternImg;
 				} // if
 			}
 			catch { }
