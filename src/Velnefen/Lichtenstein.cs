@@ -103,10 +103,9 @@ namespace Velnefen {
 		/// </summary>
 		public override string Save() {
 			FilterIO filterIO = new FilterIO();
-			string result;
 			// The order must stay in step with Open: two styles, two sizes, seven colours, eight
 			// thresholds, Min and BlackLines, then the optional four styles and four sizes.
-			result = ((int)SkinStyle) + filterIO.SEPERATOR +
+			return ((int)SkinStyle) + filterIO.SEPERATOR +
 					 ((int)BlueStyle) + filterIO.SEPERATOR +
 					 filterIO.SaveInt2(SkinSize, BlueSize) + filterIO.SEPERATOR +
 					 filterIO.SaveColor2(SkinColor, blueColor) + filterIO.SEPERATOR +
@@ -118,7 +117,6 @@ namespace Velnefen {
 					 ((int)DarkblueStyle) + filterIO.SEPERATOR +
 					 ((int)BlackStyle) + filterIO.SEPERATOR +
 					 filterIO.SaveInt4(RedSize, GreenSize, DarkblueSize, BlackSize);
-			return result;
 		} // Save()
 
 
