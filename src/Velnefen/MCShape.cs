@@ -154,28 +154,28 @@ ShapeType.Squares3, ShapeType.Block1, ShapeType.Block2, ShapeType.Block3, ShapeT
             // The text format is 20 colours, then type, count, width, height, curve, colour count,
             // angle, opacity, border width, dash style, border and background, then the background
             // and border colours, all separated by '#'. It must stay in the same order as Save.
-            string[] str = file.Split(new char[]{'#'});
-            int count = 0;
+            string[] parts = file.Split(new char[]{'#'});
+            int index = 0;
             for( int i=0; i < MAX_COLORS; i++)
-                COLORS[i] = FilterIO.StringToColor( str[count++]);
+                COLORS[i] = FilterIO.StringToColor( parts[index++]);
                 
-            this.Type = ShapeProvider.IntToShapeType(int.Parse(str[count++]));
-            this.TotCount = int.Parse( str[count++]);
-			this.Width = int.Parse( str[count++]);
-			this.Height = int.Parse( str[count++]);
-			this.Curve = bool.Parse(str[count++]);
-            this.ColorCount = int.Parse( str[count++]);
-			this.Angle = int.Parse( str[count++]);
+            this.Type = ShapeProvider.IntToShapeType(int.Parse(parts[index++]));
+            this.TotCount = int.Parse( parts[index++]);
+			this.Width = int.Parse( parts[index++]);
+			this.Height = int.Parse( parts[index++]);
+			this.Curve = bool.Parse(parts[index++]);
+            this.ColorCount = int.Parse( parts[index++]);
+			this.Angle = int.Parse( parts[index++]);
 			// Opacity is set before Color3 and Color5, so those two pick up the new alpha. It is
 			// set after the 20 colours, and reapplies the alpha to them.
-			this.Opacity = int.Parse( str[count++]);
-			this.BorderWidth = int.Parse( str[count++]);
-			this.BorderDashStyle = (System.Drawing.Drawing2D.DashStyle) int.Parse( str[count++]);
-			this.Border = bool.Parse( str[count++]);
-			this.Background = bool.Parse( str[count++]);
+			this.Opacity = int.Parse( parts[index++]);
+			this.BorderWidth = int.Parse( parts[index++]);
+			this.BorderDashStyle = (System.Drawing.Drawing2D.DashStyle) int.Parse( parts[index++]);
+			this.Border = bool.Parse( parts[index++]);
+			this.Background = bool.Parse( parts[index++]);
 			
-            this.Color3 = FilterIO.StringToColor( str[count++]);
-            this.Color5 = FilterIO.StringToColor( str[count++]);
+            this.Color3 = FilterIO.StringToColor( parts[index++]);
+            this.Color5 = FilterIO.StringToColor( parts[index++]);
         }
  
         public override string Save() {
@@ -445,7 +445,7 @@ ShapeType.Squares3, ShapeType.Block1, ShapeType.Block2, ShapeType.Block3, ShapeT
 
             Bitmap newDstImg = (Bitmap) srcImg.Clone();
             Graphics g = Graphics.FromImage(newDstImg);
-            Draw( g, new RectangleF( 0, 0, (float) srcImg.Width, (float) srcImg.Height));
+            Draw( g, new RectangleF( 0, 0, srcImg.Width, srcImg.Height));
             g.Dispose();
             g = null;
             return ApplyBrush( srcImg, newDstImg);
