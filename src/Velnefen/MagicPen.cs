@@ -104,7 +104,7 @@ namespace Velnefen
 		
 		public PointF[] Points
 		{
-			set{ p = value; }
+			set{ points = value; }
 		}
 
 		/// <summary>
@@ -535,7 +535,7 @@ namespace Velnefen
 		private SolidBrush shadowBrush = new SolidBrush(System.Drawing.Color.Gray);
 		private Pen pen = new Pen(System.Drawing.Color.Black, 0);
 		private Pen shadowPen = new Pen(Color.Gray);
-		private PointF[] p;
+		private PointF[] points;
 		private ShapeType shapeType;
 		private int width = 40;
 		private int height = 40;
@@ -580,7 +580,7 @@ namespace Velnefen
 				if (preview)
 				{
 					// Create the precalc points from the srcImg size
-					p = new PointF[200];
+					points = new PointF[200];
 					// Integer division: images under 100 pixels wide give step 0, so all points
 					// share x = 0.
 					double step = (srcImg.Width / 100);
@@ -591,10 +591,10 @@ namespace Velnefen
 					{
 						// The test stroke runs across about twice the image width; points past the
 						// right edge fall outside the image.
-						p[i] = new Point((int)(i * step), (int)(srcImg.Height / 2 - (((int)(srcImg.Height / 4)) * Math.Cos(alpha * i))));
+						points[i] = new Point((int)(i * step), (int)(srcImg.Height / 2 - (((int)(srcImg.Height / 4)) * Math.Cos(alpha * i))));
 					}
 				}
-                if (p.Length > 0) 
+                if (points.Length > 0) 
 				{
 					graph.SmoothingMode = antialias? SmoothingMode.AntiAlias : SmoothingMode.None;
 					brush.Color = color1;
@@ -609,7 +609,7 @@ namespace Velnefen
 					int a = angle;
 					int s = spacing;
 					int lastI = 0;
-					for (int i = 0; i < p.Length; i++) 
+					for (int i = 0; i < points.Length; i++) 
 					{
 						if (randomSpacing) 
 						{
@@ -618,7 +618,7 @@ namespace Velnefen
 						// A shape is stamped when the stroke has moved at least the larger side
 						// plus the spacing since the last stamp; the first point is always
 						// stamped.
-						if (i == 0 || Math.Sqrt((p[i].X-p[lastI].X)*(p[i].X-p[lastI].X)+(p[i].Y-p[lastI].Y)*(p[i].Y-p[lastI].Y))>=(Math.Max(width, height)+s))
+						if (i == 0 || Math.Sqrt((points[i].X-points[lastI].X)*(points[i].X-points[lastI].X)+(points[i].Y-points[lastI].Y)*(points[i].Y-points[lastI].Y))>=(Math.Max(width, height)+s))
 						{
 							DrawShape(graph, rand, i, w, h, a);
 							if (randomSize)
@@ -647,7 +647,7 @@ namespace Velnefen
 				return;
 			}
 
-			if (p.Length>0) 
+			if (points.Length>0) 
 			{
 				int lastI = 0;
 				bool drawThis = true;
@@ -665,9 +665,9 @@ namespace Velnefen
 				}
 				// Replays the whole stroke to find the last stamp position, so each call costs
 				// time in proportion to the number of points.
-				for (int i = 0; i < p.Length; i++) 
+				for (int i = 0; i < points.Length; i++) 
 				{
-					if (i == 0 || Math.Sqrt((p[i].X-p[lastI].X)*(p[i].X-p[lastI].X)+(p[i].Y-p[lastI].Y)*(p[i].Y-p[lastI].Y))>=(Math.Max(width, height)+s))
+					if (i == 0 || Math.Sqrt((points[i].X-points[lastI].X)*(points[i].X-points[lastI].X)+(points[i].Y-points[lastI].Y)*(points[i].Y-points[lastI].Y))>=(Math.Max(width, height)+s))
 					{
 						lastI = i;
 						drawThis = true;
@@ -730,7 +730,7 @@ namespace Velnefen
 		
 		private void DrawShape(Graphics g, System.Random rand, int i, int w, int h, int a)
 		{
-			DrawShape(g, rand, p[i].X, p[i].Y, w, h, a);
+			DrawShape(g, rand, points[i].X, points[i].Y, w, h, a);
 		}
 		
 		/// <summary>
