@@ -257,7 +257,7 @@ namespace Velnefen
 			get{ return color3;}
 			// Alpha comes from ShadowOpacity, so set ShadowOpacity before Color3 when both change;
 			// the shadow brush is updated at once.
-			set{ color3 = Color.FromArgb((int)((shadowOpacity*255)/100), value.R, value.G, value.B);shadowBrush.Color = color3;}
+			set{ color3 = Color.FromArgb((shadowOpacity*255)/100, value.R, value.G, value.B);shadowBrush.Color = color3;}
 		}
 		public int ShadowOpacity
 		{
@@ -266,7 +266,7 @@ namespace Velnefen
 				if (value>=0 && value <=100)
 				{
 					shadowOpacity = value;
-					color3 = Color.FromArgb((int)((shadowOpacity*255)/100), color3.R, color3.G, color3.B);
+					color3 = Color.FromArgb((shadowOpacity*255)/100, color3.R, color3.G, color3.B);
                     shadowBrush.Color = color3;
 				}
 			}
@@ -591,7 +591,7 @@ namespace Velnefen
 					{
 						// The test stroke runs across about twice the image width; points past the
 						// right edge fall outside the image.
-						points[i] = new Point((int)(i * step), (int)(srcImg.Height / 2 - (((int)(srcImg.Height / 4)) * Math.Cos(alpha * i))));
+						points[i] = new Point((int)(i * step), (int)(srcImg.Height / 2 - ((srcImg.Height / 4) * Math.Cos(alpha * i))));
 					}
 				}
                 if (points.Length > 0) 
@@ -682,8 +682,7 @@ namespace Velnefen
 					graph.SmoothingMode = antialias? SmoothingMode.AntiAlias : SmoothingMode.None;
 					brush.Color = color1;
 					pen.Color = color2;
-					int a = angle;
-					DrawShape(graph, rand, lastI, w,h,a);
+					DrawShape(graph, rand, lastI, w,h,angle);
 					graph.Dispose();
 					graph = null;
 				}
@@ -873,7 +872,7 @@ namespace Velnefen
 		private int GetAlpha()
 		{
 			// Integer maths: e.g. 50 percent gives 127.
-			return (int)((opacity*255)/100);
+			return (opacity*255)/100;
 		}	
 	}
 }
