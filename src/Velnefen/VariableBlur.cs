@@ -94,17 +94,17 @@ namespace Velnefen
 			Bitmap dstImg = new Bitmap( width, height, PF );
 	
 			// lock images
-			BitmapData srcData = dstImg.LockBits(
+			BitmapData dstData = dstImg.LockBits(
 				new Rectangle( 0, 0, width, height ), 
 				ImageLockMode.ReadWrite, PF );
 	
-			BitmapData dstData = srcImg.LockBits(
+			BitmapData srcData = srcImg.LockBits(
 				new Rectangle( 0, 0, width, height ), 
 				ImageLockMode.ReadOnly, PF );
 	
 			// Rows are padded up to the stride, so the pointers skip this many bytes after each
 			// row.
-			int offset = dstData.Stride - width * 3;
+			int offset = srcData.Stride - width * 3;
 			int lastIndex = width - 1;
 			
 			// red, green and blue accumulation
@@ -117,9 +117,8 @@ namespace Velnefen
 			byte* dst;
 			int i, j, k;
 			
-			IntPtr scan0 = dstData.Scan0;
-			src			= (byte*) scan0.ToPointer( );
-			dst			= (byte*) srcData.Scan0.ToPointer( );
+			src			= (byte*) srcData.Scan0.ToPointer( );
+			dst			= (byte*) dstData.Scan0.ToPointer( );
 			
 			// for each line
 			for ( int y = 0; y < height; y++ )
@@ -197,8 +196,8 @@ namespace Velnefen
 			}
 
 			// unlock images
-			dstImg.UnlockBits( srcData );
-			srcImg.UnlockBits( dstData );
+			dstImg.UnlockBits( dstData );
+			srcImg.UnlockBits( srcData );
 
 
 			return ApplyBrush( srcImg, dstImg );
