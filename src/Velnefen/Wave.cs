@@ -168,10 +168,10 @@ namespace Velnefen
         {
             int width  = srcImg.Width;
             int height = srcImg.Height;
-            // Only the fractional offsets are handed to the deformation. offsets2 holds truncated
+            // Only the fractional offsets are handed to the deformation. intOffsets holds truncated
             // copies that nothing reads afterwards.
             FloatPoint[,] offsets = new FloatPoint[width, height];
-            Point[,] offsets2 = new Point[width, height];
+            Point[,] intOffsets = new Point[width, height];
             Point center = new Point();
             center.X = width / 2;
             center.Y = height / 2;
@@ -179,7 +179,7 @@ namespace Velnefen
             #region Deformation function
 
             double PI2 = 2.0 * Math.PI;
-            double xDelta, yOffset;
+            double dx, dy;
             double fx, fy;
 
             for (int x = 0; x < width; x++)
@@ -189,10 +189,10 @@ namespace Velnefen
                     // The vertical sine term shifts x and the horizontal cosine term shifts y, so
                     // each axis is displaced by the other coordinate's wave. With amplitudeV 20
                     // and frequencyV 50, row 12 or 13 moves sampling about 20 pixels sideways.
-                    yOffset = amplitudeV * Math.Sin(PI2 * (float)y / frequencyV);
-                    xDelta = amplitudeH * Math.Cos(PI2 * (float)x / frequencyH);
+                    dx = amplitudeV * Math.Sin(PI2 * (float)y / frequencyV);
+                    dy = amplitudeH * Math.Cos(PI2 * (float)x / frequencyH);
 
-                    fx = x + yOffset; fy = y + xDelta;
+                    fx = x + dx; fy = y + dy;
 
                     // A displaced coordinate that falls outside the image is pinned to 0 rather
                     // than clamped to the nearest edge, so pixels near the borders sample from
@@ -200,23 +200,23 @@ namespace Velnefen
                     if (fx >= 0 && fx < width)
                     {
                         offsets[x, y].X = fx;
-                        offsets2[x, y].X = (int)fx;
+                        intOffsets[x, y].X = (int)fx;
                     }
                     else
                     {
                         offsets[x, y].X = 0;
-                        offsets2[x, y].X = 0;
+                        intOffsets[x, y].X = 0;
                     }
 
                     if (fy >= 0 && fy < height)
                     {
                         offsets[x, y].Y = fy;
-                        offsets2[x, y].Y = (int)fy;
+                        intOffsets[x, y].Y = (int)fy;
                     }
                     else
                     {
                         offsets[x, y].Y = 0;
-                        offsets2[x, y].Y = 0;
+                        intOffsets[x, y].Y = 0;
                     }
                 }
             }
