@@ -101,11 +101,11 @@ namespace Velnefen
             int subSample = 2;
             // This makes 5 sub-sample points, not 4. Each point steps x by 2/5 (wrapped to its
             // fractional part) and y by 1/5, which spreads the samples inside the pixel.
-            int subSampleSquared = subSample * subSample + 1;
-            PointF[] subSamples = new PointF[subSampleSquared];
+            int sampleCount = subSample * subSample + 1;
+            PointF[] subSamples = new PointF[sampleCount];
             int i = 0;
-            for (int x = 0; x < subSampleSquared; x++) {
-                PointF p = new PointF((float)(x * subSample) / subSampleSquared, (float)x / subSampleSquared);
+            for (int x = 0; x < sampleCount; x++) {
+                PointF p = new PointF((float)(x * subSample) / sampleCount, (float)x / sampleCount);
                 p.X -= (int)p.X;
                 subSamples[x] = p;
             }
@@ -146,9 +146,9 @@ namespace Velnefen
                             // The falloff is cubic and is zero at the rim. For instance, halfway
                             // to the edge the factor is 0.125, so the angle there shifts by 0.125
                             // * rotation / 100 radians.
-                            double amount = 1 - (distance / radius);
-                            amount = amount<0 ? 0 : amount * amount * amount;
-                            angle = angle + amount * rotation / 100;
+                            double falloff = 1 - (distance / radius);
+                            falloff = falloff<0 ? 0 : falloff * falloff * falloff;
+                            angle = angle + falloff * rotation / 100;
 
                             int sx = (int)(cx + distance * Math.Cos(angle));
                             int sy = (int)(cy + distance * Math.Sin(angle));
@@ -159,7 +159,7 @@ namespace Velnefen
                             if (sx < width && sy < height)
                             {
                                 i = sy * srcData.Stride + sx * 3;
-                                byte* pixel=(byte*)(pixelBuffer+i);
+                                byte* pixel=pixelBuffer+i;
                                 rSum += pixel[2];
                                 gSum += pixel[1];
                                 bSum += pixel[0];
