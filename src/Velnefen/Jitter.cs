@@ -23,8 +23,8 @@ namespace Velnefen
 
 		public override string Save()
 		{
-			FilterIO file = new FilterIO();
-			return file.SaveInt1(Radius);
+			FilterIO io = new FilterIO();
+			return io.SaveInt1(Radius);
 		}
 		public override int GetParamCount() 
 		{
@@ -93,45 +93,45 @@ namespace Velnefen
 			int adjustOffset = (srcData.Stride - (width * 3));
 			int srcStride = srcData.Stride;
 
-			int xOffset, yOffset;
+			int sx, sy;
 			// Next(radius2) gives 0..2r, so after subtracting radius the offset is -r..r, e.g.
 			// -2..2 for radius 2.
 			int radius2 = radius * 2 + 1;
-			Random n = new Random();
+			Random rand = new Random();
 
 			// Perform the jitter
 
 			unsafe 
 			{
-				byte * data  = (byte *)srcData.Scan0.ToPointer();
-				byte * data2 = (byte *)returnData.Scan0.ToPointer();
+				byte * src = (byte *)srcData.Scan0.ToPointer();
+				byte * dst = (byte *)returnData.Scan0.ToPointer();
 
 				if( copyBefore )
 				{
 					// Both bitmaps are 24bpp with the same width, so their strides match and one
 					// copy covers every row.
-					Win32.memcpy( data2, data, srcStride * height);
+					Win32.memcpy( dst, src, srcStride * height);
 				}
 				for(int y = 0; y < height; y++)
 				{
 					for(int x = 0; x < width; x++)
 					{
-						xOffset = x + n.Next(radius2) - radius; 
-						yOffset = y + n.Next(radius2) - radius; 
+						sx = x + rand.Next(radius2) - radius; 
+						sy = y + rand.Next(radius2) - radius; 
 						// A target outside the image leaves the pixel as it was, which is the
 						// original only when copyBefore is set.
-						if( xOffset >= 0 && yOffset >= 0 && xOffset < width && yOffset < height)
+						if( sx >= 0 && sy >= 0 && sx < width && sy < height)
 						{
-							byte * pointer = (byte *)(data + (yOffset * srcStride) + xOffset * 3);
+							byte * p = src + (sy * srcStride) + sx * 3;
 
-							(*(data2 + 2)) = (*(pointer + 2));
-							(*(data2 + 1)) = (*(pointer + 1));
-							(*(data2 + 0)) = (*(pointer));
+							(*(dst + 2)) = (*(p + 2));
+							(*(dst + 1)) = (*(p + 1));
+							(*(dst + 0)) = (*(p));
 						}
-						data2 += 3;		
+						dst += 3;		
 					}
 					// Skips the row padding, e.g. width 5 is 15 bytes in a 16-byte stride.
-					data2 += adjustOffset;		
+					dst += adjustOffset;		
 				}
 			}
 			// Prepare for Return
