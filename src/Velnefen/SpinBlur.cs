@@ -80,13 +80,13 @@ namespace Velnefen {
             BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
             int stride = srcData.Stride;
             int offset = stride - w*3;
-            int l, total, px, py, red2, green2, blue2, red, green, blue, count;
+            int l, total, px, py, red, green, blue, count;
             Point center = new Point();
             center.X = w/2;
             center.Y = h/2;
             int rx, ry;
             double angle, radians, theta, distance;
-            byte* src, io, dst;
+            byte* src, sample, dst;
             src = (byte*)srcData.Scan0.ToPointer();
             dst = (byte*)dstData.Scan0.ToPointer();
             for (int yy = 0; yy < h; ++yy){
@@ -113,13 +113,10 @@ namespace Velnefen {
                         px = center.X + (int)(distance*Math.Cos(radians)) - xx;
                         py = center.Y + (int)(distance*Math.Sin(radians)) - yy;
                         if( ( ((xx + px) >= 0) && ((xx + px) < w) && ((yy + py) >=0) && ((yy + py) < h) )){
-                            io = src + py*stride + px*3;
-                            red2 = *(io+2);
-                            green2 = *(io+1);
-                            blue2 = *io;
-                            red += red2;
-                            green += green2;
-                            blue += blue2;
+                            sample = src + py*stride + px*3;
+                            red += *(sample+2);
+                            green += *(sample+1);
+                            blue += *sample;
                             count++;
                         }
                     }
