@@ -91,7 +91,7 @@ namespace Velnefen
 			cx = (float) width / 2.0f;
 			cy = (float) height / 2.0f;
 
-			radius = (float) System.Math.Min(cx, cy);
+			radius = System.Math.Min(cx, cy);
 
 			// For example, an amount of 50 gives k = 0.5.
 			k = (float) amount / 100;
@@ -108,7 +108,7 @@ namespace Velnefen
 
 					// This is 1 at the centre and falls to 0 at the radius. Pixels at or beyond
 					// the radius sample their own position.
-					distance = 1 - r / (float) radius;
+					distance = 1 - r / radius;
 
 					if (distance > 0)
 					{
@@ -119,8 +119,8 @@ namespace Velnefen
 						nx = rx * distance;
 						ny = ry * distance;
 
-						x = (float) (nx + cx);
-						y = (float) (ny + cy);
+						x = nx + cx;
+						y = ny + cy;
 					}
 					else
 					{
