@@ -163,20 +163,20 @@ namespace Velnefen
       if ((color1.R != 0) || (color1.G != 0) || (color1.B != 0))
       {
         ReplaceColor rc = new ReplaceColor(Color.Black, color1, 1);
-        Bitmap ndImg2 = rc.Apply(ndImg);
+        Bitmap replaced = rc.Apply(ndImg);
         rc.Dispose();
         rc = null;
         ndImg.Dispose();
-        ndImg = ndImg2;
+        ndImg = replaced;
       }
       if ((color2.R != 255) || (color2.G != 255) || (color2.B != 255))
       {
         ReplaceColor rc = new ReplaceColor(Color.White, color2, 1);
-        Bitmap ndImg2 = rc.Apply(ndImg);
+        Bitmap replaced = rc.Apply(ndImg);
         rc.Dispose();
         rc = null;
         ndImg.Dispose();
-        ndImg = ndImg2;
+        ndImg = replaced;
       }
       return ApplyBrush(srcImg, ndImg);
     }

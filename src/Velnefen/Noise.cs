@@ -139,10 +139,10 @@ namespace Velnefen
 		}
 
 		public override void Open(string file) {
-			string[] s1 = FilterIO.Split(file);
+			string[] tokens = FilterIO.Split(file);
 			// Expects the amount first and a bool text second, as SaveInt1Bool1 writes them.
-			this.Amount = int.Parse(s1[0]);
-			this.Uniform = bool.Parse(s1[1]);
+			this.Amount = int.Parse(tokens[0]);
+			this.Uniform = bool.Parse(tokens[1]);
 		}
 		
 		/// <summary>
