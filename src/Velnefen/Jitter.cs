@@ -124,9 +124,9 @@ namespace Velnefen
 						{
 							byte * p = src + (sy * srcStride) + sx * 3;
 
-							(*(dst + 2)) = (*(p + 2));
-							(*(dst + 1)) = (*(p + 1));
-							(*(dst + 0)) = (*(p));
+							(*(dst + RGB.R)) = (*(p + RGB.R));
+							(*(dst + RGB.G)) = (*(p + RGB.G));
+							(*(dst + RGB.B)) = (*(p));
 						}
 						dst += 3;		
 					}

@@ -169,27 +169,27 @@ namespace Velnefen
 					// 200 + 55*50/100 = 227, so the result stays within 0..255.
 					if (red == 0)
 					{
-						*(dst+2) = *(src+2);
+						*(dst+RGB.R) = *(src+RGB.R);
 					}
 					else if (red < 0)
 					{
-						*(dst+2) = (byte)(*(src+2) + *(src+2) * red / 100);
+						*(dst+RGB.R) = (byte)(*(src+RGB.R) + *(src+RGB.R) * red / 100);
 					}
 					else
 					{
-						*(dst+2) = (byte)(*(src+2) + (255 - *(src+2)) * red / 100);
+						*(dst+RGB.R) = (byte)(*(src+RGB.R) + (255 - *(src+RGB.R)) * red / 100);
 					}
 					if (green == 0)
 					{
-						*(dst+1) = *(src+1);
+						*(dst+RGB.G) = *(src+RGB.G);
 					}
 					else if (green < 0)
 					{
-						*(dst+1) = (byte)(*(src+1) + *(src+1) * green / 100);				
+						*(dst+RGB.G) = (byte)(*(src+RGB.G) + *(src+RGB.G) * green / 100);				
 					}
 					else
 					{
-						*(dst+1) = (byte)(*(src+1) + (255 - *(src+1)) * green / 100);				
+						*(dst+RGB.G) = (byte)(*(src+RGB.G) + (255 - *(src+RGB.G)) * green / 100);				
 					}
 					if (blue == 0)
 					{

@@ -114,21 +114,21 @@ namespace Velnefen {
                         py = center.Y + (int)(distance*Math.Sin(radians)) - yy;
                         if( ( ((xx + px) >= 0) && ((xx + px) < w) && ((yy + py) >=0) && ((yy + py) < h) )){
                             sample = src + py*stride + px*3;
-                            red += *(sample+2);
-                            green += *(sample+1);
+                            red += *(sample+RGB.R);
+                            green += *(sample+RGB.G);
                             blue += *sample;
                             count++;
                         }
                     }
                     // The source pixel is copied only when every sample falls outside the image.
                     if(count == 0){
-                        *(dst+2) = *(src+2);
-                        *(dst+1) = *(src+1);
+                        *(dst+RGB.R) = *(src+RGB.R);
+                        *(dst+RGB.G) = *(src+RGB.G);
                         *(dst)   = *(src);
                     }
                     else{
-                        *(dst+2) = (byte)(red/count);
-                        *(dst+1) = (byte)(green/count);
+                        *(dst+RGB.R) = (byte)(red/count);
+                        *(dst+RGB.G) = (byte)(green/count);
                         *(dst)   = (byte)(blue/count);
                     }
                     src += 3;

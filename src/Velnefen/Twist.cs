@@ -129,9 +129,9 @@ namespace Velnefen
                     // Pixels beyond the radius plus a one-pixel margin are copied unchanged, so
                     // the twist stays inside the inscribed circle.
                     if(distance2>(radius+1)*(radius+1)) {
-                        dstPixels[2]=origPixels[2];
-                        dstPixels[1]=origPixels[1];
-                        dstPixels[0]=origPixels[0];
+                        dstPixels[RGB.R]=origPixels[RGB.R];
+                        dstPixels[RGB.G]=origPixels[RGB.G];
+                        dstPixels[RGB.B]=origPixels[RGB.B];
                     }
                     else
                     {
@@ -160,22 +160,22 @@ namespace Velnefen
                             {
                                 i = sy * srcData.Stride + sx * 3;
                                 byte* pixel=pixelBuffer+i;
-                                rSum += pixel[2];
-                                gSum += pixel[1];
-                                bSum += pixel[0];
+                                rSum += pixel[RGB.R];
+                                gSum += pixel[RGB.G];
+                                bSum += pixel[RGB.B];
                                 samples++;
                             }
                          }
                          if(samples==0) {
-                            dstPixels[2]=origPixels[2];
-                            dstPixels[1]=origPixels[1];
-                            dstPixels[0]=origPixels[0];
+                            dstPixels[RGB.R]=origPixels[RGB.R];
+                            dstPixels[RGB.G]=origPixels[RGB.G];
+                            dstPixels[RGB.B]=origPixels[RGB.B];
                          }
                          else
                          {
-                             dstPixels[2] = (byte)(rSum / samples);
-                             dstPixels[1] = (byte)(gSum / samples);
-                             dstPixels[0] = (byte)(bSum / samples);
+                             dstPixels[RGB.R] = (byte)(rSum / samples);
+                             dstPixels[RGB.G] = (byte)(gSum / samples);
+                             dstPixels[RGB.B] = (byte)(bSum / samples);
                          }
                     }
                 }

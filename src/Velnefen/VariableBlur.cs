@@ -129,8 +129,8 @@ namespace Velnefen
 					i		= x;
 					// Running sums along the row: accR[i] holds the sum of red over pixels 0 to i.
 					// Any window sum is then one subtraction.
-					accR[i]	= *( src + 2 );
-					accG[i]	= *( src + 1 );
+					accR[i]	= *( src + RGB.R );
+					accG[i]	= *( src + RGB.G );
 					accB[i]	= *src;
 					
 					if ( x != 0 )
@@ -185,9 +185,9 @@ namespace Velnefen
 
 					// The sum always spans size positions, so the result stays within 0 to 255.
 					// For example, 11 pixels of value 100 sum to 1100, and 1100 / 11 gives 100.
-					dst[2]	= (byte) ( outR / size );
-					dst[1]	= (byte) ( outG / size );
-					dst[0]	= (byte) ( outB / size );
+					dst[RGB.R]	= (byte) ( outR / size );
+					dst[RGB.G]	= (byte) ( outG / size );
+					dst[RGB.B]	= (byte) ( outB / size );
 					dst += 3;
 				}
 
