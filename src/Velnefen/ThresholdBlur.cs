@@ -205,14 +205,14 @@ namespace Velnefen
 			// Bytes per pixel. For 8bpp all three channel indices point at the same byte, so one
 			// value is filtered three times.
 			int	ps = ( PF == PixelFormat.Format8bppIndexed ) ? 1 : 3;
-			int	cR = ( ps == 1 ) ? 0 : 2;
-			int	cG = ( ps == 1 ) ? 0 : 1;
+			int	cR = ( ps == 1 ) ? 0 : RGB.R;
+			int	cG = ( ps == 1 ) ? 0 : RGB.G;
 
 			// raw data
-			int	offset = srcData.Stride;
+			int	stride = srcData.Stride;
 			// The pointers already move width * ps bytes per row, so only the row padding is
 			// skipped here.
-			int	offsetDst = offset - width * ps;
+			int	rowPadding = stride - width * ps;
 
 			int  y;
 			int  x;
@@ -247,7 +247,7 @@ namespace Velnefen
 				ptr = dstData.Scan0;
 				dst = (byte*) ptr.ToPointer( );
 			
-			for ( y = 0; y < height; y++, src += offsetDst, dst += offsetDst )
+			for ( y = 0; y < height; y++, src += rowPadding, dst += rowPadding )
 			{
 				// for the left border of the image
 				for ( x = 0; x < halfSize; x++, src += ps, dst += ps )
