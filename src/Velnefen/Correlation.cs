@@ -234,8 +234,8 @@ namespace Velnefen {
 			// filtered whatever R, G and B say.
 			Bitmap orgImg = srcImg;
 			if(mgrayscale) {
-				Grayscale24bppRgb a = new Grayscale24bppRgb();
-				srcImg = a.Apply(srcImg);
+				Grayscale24bppRgb gray = new Grayscale24bppRgb();
+				srcImg = gray.Apply(srcImg);
 			} // if
 			#endregion Ending of Corellations
 			#region Beginning of Filtering
@@ -255,10 +255,10 @@ namespace Velnefen {
 			int dstAdd = dstData.Stride - width * 3;
 			int x, y, k, l;
 			int r, g, b;
-			int srcValue;
+			int weight;
 			// Distance from the centre to the kernel edge, e.g. 2 for a 5 x 5 kernel.
 			int offset = kernelSize >> 1;
-			int mvalue;
+			int weightSum;
 			unsafe {
 				byte* src = (byte*) srcData.Scan0.ToPointer();
 				byte* dst = (byte*) dstData.Scan0.ToPointer();
@@ -266,13 +266,13 @@ namespace Velnefen {
 				for (y = 0; y < height; y++) {
 					for (x = 0; x < width; x++) {
 						// Untersuche für jede Farbe
-						mvalue = 0;
+						weightSum = 0;
 						b = 0;
 						g = 0;
 						r = 0;
 						for (k = 0; k < kernelSize; k++) {
-							int ptrw = k - offset;
-							int cy = y + ptrw;
+							int dy = k - offset;
+							int cy = y + dy;
 							// In der Kernallänge ist er damit oben aus dem Bild draußen?
 							if (cy < 0) {
 								continue;
@@ -285,8 +285,8 @@ namespace Velnefen {
 							} // if
 							for (l = 0; l < kernelSize; l++) {
 								// also in der Kernalbreite
-								int ptrh = l - offset;
-								int cx = x + ptrh;
+								int dx = l - offset;
+								int cx = x + dx;
 								// Und er im Bild?
 								if (cx < 0 || cx >= width) {
 									continue;
@@ -295,34 +295,34 @@ namespace Velnefen {
 								// Weights apply unflipped, so kernel[0, 0] weighs the upper left
 								// neighbour. Cells outside the image are skipped rather than
 								// padded.
-								srcValue = kernel[k, l];
+								weight = kernel[k, l];
 								// The address is relative to src, which must point at the current
 								// pixel; rows step by the source stride.
-								p = src + ptrw * srcData.Stride + ptrh * 3; // Pixel auslesen
+								p = src + dy * srcData.Stride + dx * 3; // Pixel auslesen
 								// Only the weights of in-image cells are summed, so the divisor
 								// shrinks at borders. A 3 x 3 box of ones divides by 9 inside the
 								// image but by 4 at a corner.
-								mvalue += srcValue;
-								r += srcValue * (*(p + 2));  // Beispiel Kernel K3:
-								g += srcValue * (*(p + 1));  //  g8 g7 g6
-								b += srcValue * (*(p));      //  g5 g4 g3
+								weightSum += weight;
+								r += weight * (*(p + 2));  // Beispiel Kernel K3:
+								g += weight * (*(p + 1));  //  g8 g7 g6
+								b += weight * (*(p));      //  g5 g4 g3
 								// Das B g0 wird zu (dem rechts unten) f0 usw. auf gleiche Kernelmitte gelegt
 								// Hierbei ist g4 jenes B, welches wir ändern wollen und folglich f4 = g4
 							} // for olive
 						} // for dunkelblau
 						// The sign of the weighted sums is kept and only the divisor is made
 						// positive, e.g. a weight sum of -4 divides by 4.
-						if (mvalue < 0) {
-							mvalue = -mvalue;
+						if (weightSum < 0) {
+							weightSum = -weightSum;
 						}
 
 						// Weight sums of 0 or 1 leave the sums undivided. A sharpening kernel with
 						// 9 in the centre and -1 around sums to 1 inside the image, but to 6 in a
 						// corner, where it is divided.
-						if (mvalue > 1) {
-							b /= mvalue;
-							g /= mvalue;
-							r /= mvalue;
+						if (weightSum > 1) {
+							b /= weightSum;
+							g /= weightSum;
+							r /= weightSum;
 						}
 
 						*(dst + 2) = (!mr && !mgrayscale) ? *(src + 2)
