@@ -281,7 +281,7 @@ namespace Velnefen
             BitmapData bmgData=bmg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
             BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
             int offset = srcData.Stride - width * 3;
-            byte neon_r,neon_g,neon_b;
+            byte r,g,b;
             byte* blurBuffer=(byte*)bmgData.Scan0.ToPointer();
             byte* pixelBuffer=(byte*)srcData.Scan0.ToPointer();
             byte* resultBuffer=(byte*)dstData.Scan0.ToPointer();
@@ -292,9 +292,9 @@ namespace Velnefen
                     {
                         // Glow adds the blurred image on top of the original. For example, amount
                         // 20 with source 100 and blur 200 gives (120*100 + 20*200) / 100 = 160.
-                        neon_r = (byte)(Math.Max(0, Math.Min(255, (((amount + 100) * (*(pixelBuffer+2)) + (amount * (*(blurBuffer+2)))) / 100))));
-                        neon_g = (byte)(Math.Max(0, Math.Min(255, (((amount + 100) * (*(pixelBuffer+1)) + (amount * (*(blurBuffer+1)))) / 100))));
-                        neon_b = (byte)(Math.Max(0, Math.Min(255, (((amount + 100) * (*(pixelBuffer+0)) + (amount * (*(blurBuffer+0)))) / 100))));
+                        r = (byte)(Math.Max(0, Math.Min(255, (((amount + 100) * (*(pixelBuffer+2)) + (amount * (*(blurBuffer+2)))) / 100))));
+                        g = (byte)(Math.Max(0, Math.Min(255, (((amount + 100) * (*(pixelBuffer+1)) + (amount * (*(blurBuffer+1)))) / 100))));
+                        b = (byte)(Math.Max(0, Math.Min(255, (((amount + 100) * (*(pixelBuffer+0)) + (amount * (*(blurBuffer+0)))) / 100))));
                     }
                     else
                     {
@@ -305,31 +305,31 @@ namespace Velnefen
                             // amount 20 with source 100 and blur 80 gives (30*100 - 20*80) / 10 =
                             // 140. Channels that differ from the blur by less than the threshold
                             // are kept unchanged.
-                            neon_r = (byte)(Math.Max(0, Math.Min(255, ((amount + 10) * (*(pixelBuffer+2)) - (amount * (*(blurBuffer+2)))) / 10)));
+                            r = (byte)(Math.Max(0, Math.Min(255, ((amount + 10) * (*(pixelBuffer+2)) - (amount * (*(blurBuffer+2)))) / 10)));
                         }
                         else
                         {
-                            neon_r = *(pixelBuffer + 2);
+                            r = *(pixelBuffer + 2);
                         }
 
                         //unsharp effect, green
                         if (Math.Abs(*(pixelBuffer + 1) - *(blurBuffer + 1)) >= threshold)
                         {
-                            neon_g = (byte)(Math.Max(0, Math.Min(255, ((amount + 10) * (*(pixelBuffer+1)) - (amount * (*(blurBuffer+1)))) / 10)));
+                            g = (byte)(Math.Max(0, Math.Min(255, ((amount + 10) * (*(pixelBuffer+1)) - (amount * (*(blurBuffer+1)))) / 10)));
                         }
                         else
                         {
-                            neon_g = *(pixelBuffer + 1);
+                            g = *(pixelBuffer + 1);
                         }
 
                         //unsharp effect, blue
                         if (Math.Abs(*(pixelBuffer + 0) - *(blurBuffer + 0)) >= threshold)
                         {
-                            neon_b = (byte)(Math.Max(0, Math.Min(255, ((amount + 10) * (*(pixelBuffer + 0)) - (amount * (*(blurBuffer + 0)))) / 10)));
+                            b = (byte)(Math.Max(0, Math.Min(255, ((amount + 10) * (*(pixelBuffer + 0)) - (amount * (*(blurBuffer + 0)))) / 10)));
                         }
                         else
                         {
-                            neon_b = *(pixelBuffer + 0);
+                            b = *(pixelBuffer + 0);
                         }
                     }
 
@@ -341,7 +341,7 @@ namespace Velnefen
                         RGB rgb = new RGB();
                         // Hue and saturation come from the original pixel and only brightness
                         // comes from the filtered result, so sharpening does not shift colours.
-                        HSL hsl = new HSL((int)hsb.GetHue(),hsb.GetSaturation(),Color.FromArgb(neon_r,neon_g,neon_b).GetBrightness());
+                        HSL hsl = new HSL((int)hsb.GetHue(),hsb.GetSaturation(),Color.FromArgb(r,g,b).GetBrightness());
                         Velnefen.ColorConverter.HSL2RGB(hsl,rgb);
                         *(resultBuffer + 2) = rgb.Red;
                         *(resultBuffer + 1) = rgb.Green;
@@ -349,9 +349,9 @@ namespace Velnefen
                     }
                     else
                     {
-                        *(resultBuffer + 2) = neon_r;
-                        *(resultBuffer + 1) = neon_g;
-                        *(resultBuffer + 0) = neon_b;
+                        *(resultBuffer + 2) = r;
+                        *(resultBuffer + 1) = g;
+                        *(resultBuffer + 0) = b;
                     }
                     blurBuffer+=3;
                     pixelBuffer  += 3;
