@@ -25,10 +25,10 @@ namespace Velnefen {
         public override Bitmap Apply(Bitmap srcImg){
             int w = srcImg.Width;
             int h = srcImg.Height;
-            Brush dBrush = Brushes.Black;
-            Brush cBrush = Brushes.Red;
-            Brush bBrush = Brushes.Yellow;
-            Brush aBrush = Brushes.Blue;
+            Brush blackBrush = Brushes.Black;
+            Brush redBrush = Brushes.Red;
+            Brush yellowBrush = Brushes.Yellow;
+            Brush blueBrush = Brushes.Blue;
 
             // compute pen widths
             int penwidth;
@@ -50,7 +50,7 @@ namespace Velnefen {
                 g.SmoothingMode = SmoothingMode.None;
                 g.Clear(Color.White);
 
-                pen = new Pen(dBrush, penwidth);
+                pen = new Pen(blackBrush, penwidth);
 
                 // This is a fixed layout in fractions of the size, e.g. c2 is 35% of the width.
                 int c1 = w / 10;
@@ -81,13 +81,13 @@ namespace Velnefen {
                 L l12 = new L(c1, r3, c4, r3);
 
                 // Fills come before lines so the black lines are drawn over the block edges.
-                g.FillRectangle(cBrush, c1, r1, c3-c1, r3-r1);
-                g.FillRectangle(bBrush, c3, 0, c4-c3, r2);
-                g.FillRectangle(bBrush, 0, r4, c1, h-r4);
-                g.FillRectangle(aBrush, c3, r4, c4-c3, r6-r4);
-                g.FillRectangle(cBrush, c4, r4, w-c4, h-r4);
-                g.FillRectangle(dBrush, c1, r3, c2-c1, r5-r3);
-                g.FillRectangle(dBrush, c2, r5, c3-c2, r6-r5);
+                g.FillRectangle(redBrush, c1, r1, c3-c1, r3-r1);
+                g.FillRectangle(yellowBrush, c3, 0, c4-c3, r2);
+                g.FillRectangle(yellowBrush, 0, r4, c1, h-r4);
+                g.FillRectangle(blueBrush, c3, r4, c4-c3, r6-r4);
+                g.FillRectangle(redBrush, c4, r4, w-c4, h-r4);
+                g.FillRectangle(blackBrush, c1, r3, c2-c1, r5-r3);
+                g.FillRectangle(blackBrush, c2, r5, c3-c2, r6-r5);
 
                 g.DrawLine(pen, l0.p1, l0.p2);
                 g.DrawLine(pen, l1.p1, l1.p2);
@@ -120,7 +120,7 @@ namespace Velnefen {
                 // This is recomputed from the enlarged size, so it can exceed the width the canvas
                 // was enlarged by.
                 penwidth = Math.Min(w, h) / 40;
-                pen = new Pen(dBrush, penwidth);
+                pen = new Pen(blackBrush, penwidth);
 
                 // Each percentage is 5 plus either the fixed value or 0 to 85 in steps of 5,
                 // giving 5% to 90%. The second draw only happens when the first is odd. If the
@@ -186,7 +186,7 @@ namespace Velnefen {
                 rw = Math.Abs(a3-a1);
                 rh = Math.Abs(b3-b1);
 
-                g.FillRectangle(cBrush, rx, ry, rw, rh);
+                g.FillRectangle(redBrush, rx, ry, rw, rh);
                 g.DrawRectangle(pen, rx, ry, rw, rh);
 
                 rx = Math.Min(a3, a4);
@@ -195,7 +195,7 @@ namespace Velnefen {
                 ry = Math.Min(0, b2);
                 rw = Math.Abs(a4-a3);
                 rh = Math.Abs(b2);
-                g.FillRectangle(bBrush, rx, ry, rw, rh);
+                g.FillRectangle(yellowBrush, rx, ry, rw, rh);
                 g.DrawRectangle(pen, rx, -penwidth, rw, rh+penwidth);
 
                 if((r.Next(101) % 4) == 0){ // 25%
@@ -203,7 +203,7 @@ namespace Velnefen {
                     ry = b4;
                     rw = Math.Abs(a1);
                     rh = Math.Abs(h-b4);
-                    g.FillRectangle(bBrush, rx, ry, rw, rh);
+                    g.FillRectangle(yellowBrush, rx, ry, rw, rh);
                     // The outline starts at -penwidth so its left edge lies off the canvas.
                     g.DrawRectangle(pen, -penwidth, ry, rw+penwidth, rh);
                 }
@@ -214,14 +214,14 @@ namespace Velnefen {
                     rw = Math.Abs(w-a4);
                     rh = Math.Abs(h-b4);
 
-                    g.FillRectangle(cBrush, rx, ry, rw, rh);
+                    g.FillRectangle(redBrush, rx, ry, rw, rh);
                     g.DrawRectangle(pen, rx, ry, rw, rh);
                 }
 
                 // The blue and black blocks are capped at half the canvas in each direction.
-                g.FillRectangle(aBrush, Math.Min(a3, a4), Math.Min(b4, b6), Math.Min(w/2, Math.Abs(a4-a3)), Math.Min(h/2, Math.Abs(b6-b4)));
+                g.FillRectangle(blueBrush, Math.Min(a3, a4), Math.Min(b4, b6), Math.Min(w/2, Math.Abs(a4-a3)), Math.Min(h/2, Math.Abs(b6-b4)));
                 g.DrawRectangle(pen, Math.Min(a3, a4), Math.Min(b4, b6), Math.Min(w/2, Math.Abs(a4-a3)), Math.Min(h/2, Math.Abs(b6-b4)));
-                g.FillRectangle(dBrush, Math.Min(a1, a2), Math.Min(b3, b5), Math.Min(w/2, Math.Abs(a2-a1)), Math.Min(h/2, Math.Abs(b5-b3)));
+                g.FillRectangle(blackBrush, Math.Min(a1, a2), Math.Min(b3, b5), Math.Min(w/2, Math.Abs(a2-a1)), Math.Min(h/2, Math.Abs(b5-b3)));
                 g.DrawRectangle(pen, Math.Min(a1, a2), Math.Min(b3, b5), Math.Min(w/2, Math.Abs(a2-a1)), Math.Min(h/2, Math.Abs(b5-b3)));
 
                 // Lines come after all fills so they sit on top.
