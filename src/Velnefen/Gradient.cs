@@ -33,15 +33,15 @@ namespace Velnefen
 		public override void Open(string file) {
 			// Fields are read in the order Save writes them: type, angle, the two colours, Min,
 			// Invert, threshold colour.
-			string [] i = FilterIO.Split(file);
+			string [] words = FilterIO.Split(file);
 			int index = 0;
-			Type = (GradientType) int.Parse(i[index++]);
-			Angle = int.Parse(i[index++]);
-			RightCenter = FilterIO.StringToColor(i[index++]);
-			LeftSurround = FilterIO.StringToColor(i[index++]);
-			Min = int.Parse(i[index++]);
-			Invert = bool.Parse(i[index++]);
-			ThresholdColor = FilterIO.StringToColor(i[index++]);
+			Type = (GradientType) int.Parse(words[index++]);
+			Angle = int.Parse(words[index++]);
+			RightCenter = FilterIO.StringToColor(words[index++]);
+			LeftSurround = FilterIO.StringToColor(words[index++]);
+			Min = int.Parse(words[index++]);
+			Invert = bool.Parse(words[index++]);
+			ThresholdColor = FilterIO.StringToColor(words[index++]);
 			thresholdChanged = true;
 		}
 
