@@ -17,29 +17,29 @@ namespace Velnefen
             if (this.x < this.widthM1)
             {
                 // Results are clamped to 0 to 255 so large errors cannot wrap the byte.
-                int num = (int) ptr[1] + error * 8 / 32;
-                *(ptr + 1) = num < 0 ? (byte) 0 : (num > (int) byte.MaxValue ? byte.MaxValue : (byte) num);
+                int value = ptr[1] + error * 8 / 32;
+                *(ptr + 1) = value < 0 ? (byte) 0 : (value > byte.MaxValue ? byte.MaxValue : (byte) value);
             }
             if (this.x < this.widthM1 - 1)
             {
-                int num = (int) ptr[2] + error * 4 / 32;
-                *(ptr + 2) = num < 0 ? (byte) 0 : (num > (int) byte.MaxValue ? byte.MaxValue : (byte) num);
+                int value = ptr[2] + error * 4 / 32;
+                *(ptr + 2) = value < 0 ? (byte) 0 : (value > byte.MaxValue ? byte.MaxValue : (byte) value);
             }
             if (this.y == this.heightM1)
                 return;
-            // ptr[index1] steps one byte per pixel, so ptr is taken to point into an 8-bit image.
-            byte* numPtr = ptr + this.stride;
-            int index1 = -2;
-            int index2 = 0;
-            while (index1 <= 2)
+            // ptr[k] steps one byte per pixel, so ptr is taken to point into an 8-bit image.
+            byte* below = ptr + this.stride;
+            int k = -2;
+            int i = 0;
+            while (k <= 2)
             {
-                if (this.x + index1 >= 0 && this.x + index1 < this.width)
+                if (this.x + k >= 0 && this.x + k < this.width)
                 {
-                    int num = (int) numPtr[index1] + error * BurkesDithering.coef[index2] / 32;
-                    *(numPtr + index1) = num < 0 ? (byte) 0 : (num > (int) byte.MaxValue ? byte.MaxValue : (byte) num);
+                    int value = below[k] + error * BurkesDithering.coef[i] / 32;
+                    *(below + k) = value < 0 ? (byte) 0 : (value > byte.MaxValue ? byte.MaxValue : (byte) value);
                 }
-                ++index1;
-                ++index2;
+                ++k;
+                ++i;
             }
         }
     }

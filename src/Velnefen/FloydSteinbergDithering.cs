@@ -16,18 +16,18 @@ namespace Velnefen
         {
             if (this.x < this.widthM1)
             {
-                int num = (int) ptr[1] + error * 7 / 16;
-                *(ptr + 1) = num < 0 ? (byte) 0 : (num > (int) byte.MaxValue ? byte.MaxValue : (byte) num);
+                int value = ptr[1] + error * 7 / 16;
+                *(ptr + 1) = value < 0 ? (byte) 0 : (value > byte.MaxValue ? byte.MaxValue : (byte) value);
             }
             if (this.y == this.heightM1)
                 return;
-            byte* numPtr = ptr + this.stride;
-            for (int index1 = -1, index2 = 0; index1 <= 1; ++index1, ++index2)
+            byte* below = ptr + this.stride;
+            for (int k = -1, i = 0; k <= 1; ++k, ++i)
             {
-                if (this.x + index1 >= 0 && this.x + index1 < this.width)
+                if (this.x + k >= 0 && this.x + k < this.width)
                 {
-                    int num = (int) numPtr[index1] + error * FloydSteinbergDithering.coef[index2] / 16;
-                    *(numPtr + index1) = num < 0 ? (byte) 0 : (num > (int) byte.MaxValue ? byte.MaxValue : (byte) num);
+                    int value = below[k] + error * FloydSteinbergDithering.coef[i] / 16;
+                    *(below + k) = value < 0 ? (byte) 0 : (value > byte.MaxValue ? byte.MaxValue : (byte) value);
                 }
             }
         }

@@ -17,25 +17,25 @@ namespace Velnefen
         {
             if (this.x < this.widthM1)
             {
-                int num = (int) ptr[1] + error * 8 / 42;
-                *(ptr + 1) = num < 0 ? (byte) 0 : (num > (int) byte.MaxValue ? byte.MaxValue : (byte) num);
+                int value = ptr[1] + error * 8 / 42;
+                *(ptr + 1) = value < 0 ? (byte) 0 : (value > byte.MaxValue ? byte.MaxValue : (byte) value);
             }
             if (this.x < this.widthM1 - 1)
             {
-                int num = (int) ptr[2] + error * 4 / 42;
-                *(ptr + 2) = num < 0 ? (byte) 0 : (num > (int) byte.MaxValue ? byte.MaxValue : (byte) num);
+                int value = ptr[2] + error * 4 / 42;
+                *(ptr + 2) = value < 0 ? (byte) 0 : (value > byte.MaxValue ? byte.MaxValue : (byte) value);
             }
-            byte* numPtr = ptr;
+            byte* below = ptr;
             for (int row = 1; row <= 2 && this.y + row <= this.heightM1; ++row)
             {
-                numPtr += this.stride;
+                below += this.stride;
                 int[] coef = row == 1 ? StuckiDithering.coef1 : StuckiDithering.coef2;
-                for (int index1 = -2, index2 = 0; index1 <= 2; ++index1, ++index2)
+                for (int k = -2, i = 0; k <= 2; ++k, ++i)
                 {
-                    if (this.x + index1 >= 0 && this.x + index1 < this.width)
+                    if (this.x + k >= 0 && this.x + k < this.width)
                     {
-                        int num = (int) numPtr[index1] + error * coef[index2] / 42;
-                        *(numPtr + index1) = num < 0 ? (byte) 0 : (num > (int) byte.MaxValue ? byte.MaxValue : (byte) num);
+                        int value = below[k] + error * coef[i] / 42;
+                        *(below + k) = value < 0 ? (byte) 0 : (value > byte.MaxValue ? byte.MaxValue : (byte) value);
                     }
                 }
             }
