@@ -44,19 +44,19 @@ namespace Velnefen
             }
 
             // lock source bitmap data
-            BitmapData data = gsImage.LockBits(
+            BitmapData srcData = gsImage.LockBits(
                 new Rectangle(0, 0, width, height),
                 ImageLockMode.ReadOnly, PixelFormat.Format8bppIndexed);
 
-            Bitmap bmTmp = Image.CreateGrayscaleImage(width, height);
-            BitmapData dataTmp = bmTmp.LockBits(
+            Bitmap dstImg = Image.CreateGrayscaleImage(width, height);
+            BitmapData dstData = dstImg.LockBits(
                 new Rectangle(0, 0, width, height),
                 ImageLockMode.ReadWrite, PixelFormat.Format8bppIndexed);
 
 
             // One offset moves both pointers, which works because both bitmaps are 8bpp and the
             // same width, so their strides match.
-            stride = dataTmp.Stride;
+            stride = dstData.Stride;
             widthM1 = width - 1;
             heightM1 = height - 1;
             // Offset is the padding at the end of each row. For example, width 10 with stride 12
@@ -68,8 +68,8 @@ namespace Velnefen
             byte *src, dst;
             int error, pix;
 
-            src = (byte *)data.Scan0.ToPointer();
-            dst = (byte *)dataTmp.Scan0.ToPointer();
+            src = (byte *)srcData.Scan0.ToPointer();
+            dst = (byte *)dstData.Scan0.ToPointer();
             // for each line
             for (y = 0; y < height; y++)
             {
@@ -102,18 +102,18 @@ namespace Velnefen
             }
 
             // unlock destination image
-            bmTmp.UnlockBits(dataTmp);
+            dstImg.UnlockBits(dstData);
             // unlock source images
-            gsImage.UnlockBits(data);
+            gsImage.UnlockBits(srcData);
             gsImage.Dispose();
 
             // This hands the dithered result on as a 24bpp RGB copy, drawn rather than cloned
             // because libgdiplus keeps an indexed format through Clone.
             gsImage = new Bitmap(width, height, PixelFormat.Format24bppRgb);
             Graphics g = Graphics.FromImage(gsImage);
-            g.DrawImage(bmTmp, 0, 0, width, height);
+            g.DrawImage(dstImg, 0, 0, width, height);
             g.Dispose();
-            bmTmp.Dispose();
+            dstImg.Dispose();
 
             return ApplyBrush(srcImg, gsImage);
         }

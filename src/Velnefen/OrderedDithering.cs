@@ -76,18 +76,18 @@ namespace Velnefen {
 				byte * src = (byte *) srcData.Scan0.ToPointer();
 				// pointer to destination image
 				byte * dst = (byte *) dstData.Scan0.ToPointer();
-				byte threshold, result2;
+				byte threshold, gray;
 				for (int y = 0; y < height; y++) {
 					for (int x = 0; x < width; x++) {
 						// Grayscale berechnen
-						result2 = (byte) (0.2125f * *(src + 2) + 0.7154f * *(src + 1) + 0.0721f * *(src + 0));
+						gray = (byte) (0.2125f * *(src + RGB.R) + 0.7154f * *(src + RGB.G) + 0.0721f * *(src + RGB.B));
 
 						// Gray uses weights summing to 1, so it stays within 0..255. The matrix
 						// cell repeats every rows by cols pixels, and gray equal to the threshold
 						// becomes black: gray 100 against 79 turns white, against 143 black.
 						threshold = matrix[y % rows, x % cols];
-						result2 = (byte) ((result2 <= threshold) ? 0 : 255);
-						*(dst + 2) = *(dst + 1) = *(dst) = result2;
+						gray = (byte) ((gray <= threshold) ? 0 : 255);
+						*(dst + RGB.R) = *(dst + RGB.G) = *(dst + RGB.B) = gray;
 						src += 3;
 						dst += 3;
 					} // for
