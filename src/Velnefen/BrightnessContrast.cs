@@ -59,30 +59,29 @@ namespace Velnefen
         {
             // The brightness output is only an intermediate and is disposed after contrast has
             // copied from it.
-            Bitmap bitmap = brightnessCorrection.Apply(srcImg);
-            Bitmap bitmap2 = contrastCorrection.Apply(bitmap);
-            bitmap.Dispose();
-            bitmap = null;
+            Bitmap brightened = brightnessCorrection.Apply(srcImg);
+            Bitmap contrasted = contrastCorrection.Apply(brightened);
+            brightened.Dispose();
+            brightened = null;
             // Brushing against srcImg keeps the source as the base outside the painted area.
-            return ApplyBrush(srcImg, bitmap2);
+            return ApplyBrush(srcImg, contrasted);
         }
 
         public override void Open(string file)
         {
-           string[] s1 = FilterIO.Split(file);
+           string[] parts = FilterIO.Split(file);
            // Expects brightness first and contrast factor second, in the same order Save writes
            // them.
-           this.AdjustValue = double.Parse(s1[0]);
-           this.Factor = double.Parse(s1[1]);
+           this.AdjustValue = double.Parse(parts[0]);
+           this.Factor = double.Parse(parts[1]);
         }
 
         public override string Save()
         {
-           FilterIO FilterIO = new FilterIO();
-           double num = this.AdjustValue;
+           FilterIO filterIO = new FilterIO();
            // Doubles use the current culture's ToString, so Open's double.Parse must run under a
            // culture that reads the same decimal separator.
-           return num.ToString() + FilterIO.SEPERATOR + this.Factor.ToString();
+           return this.AdjustValue.ToString() + filterIO.SEPERATOR + this.Factor.ToString();
         }
     }
 }

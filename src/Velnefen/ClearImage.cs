@@ -49,16 +49,16 @@ namespace Velnefen
 
 			// The clone keeps the source size and pixel format, so the cleared copy matches the
 			// source for blending through the brush.
-			Bitmap tmp = (Bitmap) srcImg.Clone();
-			Graphics gp = Graphics.FromImage(tmp);
+			Bitmap dstImg = (Bitmap) srcImg.Clone();
+			Graphics g = Graphics.FromImage(dstImg);
 
 			// The whole copy is overwritten, so no source pixels survive before the brush blend.
-			gp.Clear(color);
+			g.Clear(color);
 
-			gp.Dispose();
-			gp = null;
+			g.Dispose();
+			g = null;
 
-			return ApplyBrush(srcImg, tmp);			
+			return ApplyBrush(srcImg, dstImg);			
 		}
 	}
 }

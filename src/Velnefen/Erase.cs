@@ -5,7 +5,7 @@ namespace Velnefen {
         public class Erase:Filter {
 		private bool ellipse;
 		private RectangleF size;
-		private RectangleF size2;
+		private RectangleF paddedSize;
 		private SolidBrush solidBrush;
 		private bool startErase = false;
 
@@ -18,7 +18,7 @@ namespace Velnefen {
 		public Erase(bool Ellipse, RectangleF fillSize, Color color, Bitmap orgImg) {
 			ellipse = Ellipse;
 			size = fillSize;
-			size2 = fillSize;
+			paddedSize = fillSize;
 			solidBrush = new SolidBrush(color);
 			brush = new TextureBrush(orgImg, 
 				new Rectangle(0, 0, orgImg.Width, orgImg.Height));
@@ -27,7 +27,7 @@ namespace Velnefen {
 		public Erase(bool Ellipse, RectangleF fillSize, Color color) {
 			ellipse = Ellipse;
 			size = fillSize;
-			size2 = fillSize;
+			paddedSize = fillSize;
 			solidBrush = new SolidBrush(color);
 		}
 
@@ -39,7 +39,7 @@ namespace Velnefen {
 			set {
 				// The padded area is built from the previous rectangle, 50 pixels larger on every
 				// side, before size takes the new value.
-				size2 = new RectangleF(size.X - 50, size.Y - 50,
+				paddedSize = new RectangleF(size.X - 50, size.Y - 50,
 					size.Width + 100, size.Height + 100);
 				size = value;
 			}
@@ -74,8 +74,8 @@ namespace Velnefen {
 			// Until StartErase is set, the padded old area is first repainted from the original
 			// image, then the new area is filled with the solid colour.
 			if(!startErase && brush != null) {
-				if(ellipse) g.FillEllipse(brush, size2);
-				else g.FillRectangle(brush, size2);
+				if(ellipse) g.FillEllipse(brush, paddedSize);
+				else g.FillRectangle(brush, paddedSize);
 			}
 			 if(ellipse) g.FillEllipse(solidBrush, size);
 			 else g.FillRectangle(solidBrush, size);

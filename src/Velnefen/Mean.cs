@@ -21,9 +21,8 @@ namespace Velnefen
 
 		public override String Save()
 		{
-			FilterIO file = new FilterIO();
-			String saveFile = file.SaveInt1(Radius);
-			return saveFile;
+			FilterIO filterIO = new FilterIO();
+			return filterIO.SaveInt1(Radius);
 		}
 
 		public override int GetParamCount() { return 20; }
