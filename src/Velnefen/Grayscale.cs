@@ -57,7 +57,7 @@ namespace Velnefen {
 			{
 				for ( int x = 0; x < width; x++ ) 
 				{
-					*dst = (byte)(cr * src[2] + cg * src[1] + cb * src[0]);
+					*dst = (byte)(cr * src[RGB.R] + cg * src[RGB.G] + cb * src[RGB.B]);
 					++dst;
 					src += 3;
 				}

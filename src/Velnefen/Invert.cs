@@ -21,9 +21,9 @@ namespace Velnefen {
                 // Pixels are stored blue, green, red. Each channel becomes 255 minus itself, so
                 // 200 becomes 55.
                 for(int j = 0; j < w; ++j, src += 3, dst += 3){
-                    *(dst+2) = (byte)(255-*(src+2));
-                    *(dst+1) = (byte)(255-*(src+1));
-                    *(dst)   = (byte)(255-*(src));
+                    *(dst+RGB.R) = (byte)(255-*(src+RGB.R));
+                    *(dst+RGB.G) = (byte)(255-*(src+RGB.G));
+                    *(dst+RGB.B) = (byte)(255-*(src+RGB.B));
                 }
                 src += offset;
                 dst += offset;
