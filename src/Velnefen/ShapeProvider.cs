@@ -670,8 +670,8 @@ namespace Velnefen {
                     float angl = (float)Math.PI/count;
                     // val is how far the arm reaches beyond the inner radius before hitting the
                     // nearer box edge.
-                    float val = (float)Math.Min(dx-cc1, dy-cc2);
-                    float radi = (float)Math.Min(cc1, cc2);
+                    float val = Math.Min(dx-cc1, dy-cc2);
+                    float radi = Math.Min(cc1, cc2);
 
                     float crx = radi*(float)Math.Cos(angl);
                     float cry = radi*(float)Math.Sin(angl);
@@ -1115,7 +1115,7 @@ namespace Velnefen {
                             cswitch = 5;
                             break;
                     }
-                    r = (float)(dim / cswitch);
+                    r = dim / cswitch;
                     a1x = x + r;
                     a2x = x + w - r;
                     a3x = x + w;
@@ -2105,7 +2105,7 @@ namespace Velnefen {
                     thw2 = y + h - cy1;
                     // diam, a tenth of the shorter side, pushes the middle control points off the
                     // straight sides so each side bows slightly.
-                    diam = (float)(Math.Min(w, h)/10);
+                    diam = Math.Min(w, h)/10;
                     p = new PointF[4];
                     p[0] = new PointF(x + hw, thw);
                     p[1] = new PointF(x + hw + w/8 + diam/2*(float)Math.Sqrt(3), thw + cy/4 - diam/2);
