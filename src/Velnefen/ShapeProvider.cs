@@ -288,8 +288,8 @@ namespace Velnefen {
             int n1;
             int j;
             PointF center;
-            int i1;
-            double r1;
+            int i;
+            double radius;
             switch(type) {
                 case ShapeType.ArrowRight:
                     p = new PointF[7];
@@ -966,12 +966,12 @@ namespace Velnefen {
                     // The ellipse is sampled once per degree, giving 360 points in all. The last
                     // point stops one degree short of the first, so the outline is closed by
                     // whoever draws it.
-                    i1 = 180;
-                    p = new PointF[2 * i1];
+                    i = 180;
+                    p = new PointF[2 * i];
                     dx = w / 2;
                     dy = h / 2;
-                    for(n = 0; n < 2 * i1; n++) {
-                        theta = (float)(n * Math.PI / i1);
+                    for(n = 0; n < 2 * i; n++) {
+                        theta = (float)(n * Math.PI / i);
                         p[n] = new PointF(x + dx + dx * (float)Math.Cos(theta),
                         y + dy + dy * (float)Math.Sin(theta));
                     }
@@ -1724,14 +1724,14 @@ namespace Velnefen {
                 // The pivot is the center of the box after any curve inset, so the shape turns in
                 // place.
                 center = new PointF(x + hw, y + hh);
-                for(i1 = 0; i1 < p.Length; i1++) {
+                for(i = 0; i < p.Length; i++) {
                     // Each point is turned by converting to polar form around the center, adding
                     // the angle, and converting back. In screen coordinates, where y grows
                     // downward, a positive angle turns clockwise.
-                    theta = (float)(ang + Math.Atan2(p[i1].Y - center.Y, p[i1].X - center.X));
-                    r1 = Math.Sqrt((p[i1].X - center.X) * (p[i1].X - center.X) + (p[i1].Y - center.Y) * (p[i1].Y - center.Y));
-                    p[i1].X = (float)(center.X + r1 * Math.Cos(theta));
-                    p[i1].Y = (float)(center.Y + r1 * Math.Sin(theta));
+                    theta = (float)(ang + Math.Atan2(p[i].Y - center.Y, p[i].X - center.X));
+                    radius = Math.Sqrt((p[i].X - center.X) * (p[i].X - center.X) + (p[i].Y - center.Y) * (p[i].Y - center.Y));
+                    p[i].X = (float)(center.X + radius * Math.Cos(theta));
+                    p[i].Y = (float)(center.Y + radius * Math.Sin(theta));
                 }
             }
             return p;
