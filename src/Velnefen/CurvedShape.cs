@@ -257,8 +257,7 @@ namespace Velnefen
 		public void RandomValues(int w)
 		{
 			System.Random r=new System.Random();
-			int t=r.Next(SHAPE_TYPE.Length); 
-			Type=SHAPE_TYPE[t];
+			Type=SHAPE_TYPE[r.Next(SHAPE_TYPE.Length)];
 			// One in four times a single shape, otherwise 1 to 10 cells.
 			Count=(r.Next(100)%4==0)?1:((1)+r.Next(10));
 			Curve=(r.Next(100)%2==0)?false:true;
