@@ -19,36 +19,34 @@ namespace Velnefen
             int width = srcImg.Width;
             int height = srcImg.Height;
             Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format24bppRgb);
-            BitmapData bitmapdata1 = srcImg.LockBits(new Rectangle(0, 0, srcImg.Width, srcImg.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
-            BitmapData bitmapdata2 = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
-            int stride = bitmapdata1.Stride;
-            IntPtr scan0_1 = bitmapdata2.Scan0;
-            IntPtr scan0_2 = bitmapdata1.Scan0;
-            byte* pointer1 = (byte*) scan0_1.ToPointer();
-            byte* pointer2 = (byte*) scan0_2.ToPointer();
-            int num1 = bitmapdata1.Stride - srcImg.Width * 3;
-            for (int index1 = 0; index1 < height; ++index1)
+            BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, srcImg.Width, srcImg.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+            BitmapData dstData = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+            int stride = srcData.Stride;
+            byte* dst = (byte*) dstData.Scan0.ToPointer();
+            byte* src = (byte*) srcData.Scan0.ToPointer();
+            int rowPadding = srcData.Stride - srcImg.Width * 3;
+            for (int y = 0; y < height; ++y)
             {
-                for (int index2 = 0; index2 < width; ++index2)
+                for (int x = 0; x < width; ++x)
                 {
-                    int index3 = offset[index2, index1].X;
-                    int index4 = offset[index2, index1].Y;
+                    int dx = offset[x, y].X;
+                    int dy = offset[x, y].Y;
                     // Displacements pointing off the image leave that destination pixel at the new
                     // bitmap's initial value.
-                    if (index1 + index4 >= 0 && index1 + index4 < height && index2 + index3 >= 0 && index2 + index3 < width)
+                    if (y + dy >= 0 && y + dy < height && x + dx >= 0 && x + dx < width)
                     {
-                        *pointer1 = pointer2[(index1 + index4) * stride + (index2 + index3) * 3];
-                        pointer1[1] = pointer2[(index1 + index4) * stride + (index2 + index3) * 3 + 1];
-                        pointer1[2] = pointer2[(index1 + index4) * stride + (index2 + index3) * 3 + 2];
+                        *dst = src[(y + dy) * stride + (x + dx) * 3];
+                        dst[1] = src[(y + dy) * stride + (x + dx) * 3 + 1];
+                        dst[2] = src[(y + dy) * stride + (x + dx) * 3 + 2];
                     }
-                    pointer1 += 3;
+                    dst += 3;
                 }
                 // Padding step uses the source stride; the destination has the same size and
                 // format, so its stride matches.
-                pointer1 += num1;
+                dst += rowPadding;
             }
-            srcImg.UnlockBits(bitmapdata1);
-            bitmap.UnlockBits(bitmapdata2);
+            srcImg.UnlockBits(srcData);
+            bitmap.UnlockBits(dstData);
             return bitmap;
         }
 
@@ -61,32 +59,30 @@ namespace Velnefen
             int width = srcImg.Width;
             int height = srcImg.Height;
             Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format24bppRgb);
-            BitmapData bitmapdata1 = srcImg.LockBits(new Rectangle(0, 0, srcImg.Width, srcImg.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
-            BitmapData bitmapdata2 = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
-            int stride = bitmapdata1.Stride;
-            IntPtr scan0_1 = bitmapdata2.Scan0;
-            IntPtr scan0_2 = bitmapdata1.Scan0;
-            byte* pointer1 = (byte*) scan0_1.ToPointer();
-            byte* pointer2 = (byte*) scan0_2.ToPointer();
-            int num1 = bitmapdata1.Stride - srcImg.Width * 3;
-            for (int index1 = 0; index1 < height; ++index1)
+            BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, srcImg.Width, srcImg.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+            BitmapData dstData = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+            int stride = srcData.Stride;
+            byte* dst = (byte*) dstData.Scan0.ToPointer();
+            byte* src = (byte*) srcData.Scan0.ToPointer();
+            int rowPadding = srcData.Stride - srcImg.Width * 3;
+            for (int y = 0; y < height; ++y)
             {
-                for (int index2 = 0; index2 < width; ++index2)
+                for (int x = 0; x < width; ++x)
                 {
-                    int index3 = offset[index2, index1].X;
-                    int index4 = offset[index2, index1].Y;
-                    if (index4 >= 0 && index4 < height && index3 >= 0 && index3 < width)
+                    int sx = offset[x, y].X;
+                    int sy = offset[x, y].Y;
+                    if (sy >= 0 && sy < height && sx >= 0 && sx < width)
                     {
-                        *pointer1 = pointer2[index4 * stride + index3 * 3];
-                        pointer1[1] = pointer2[index4 * stride + index3 * 3 + 1];
-                        pointer1[2] = pointer2[index4 * stride + index3 * 3 + 2];
+                        *dst = src[sy * stride + sx * 3];
+                        dst[1] = src[sy * stride + sx * 3 + 1];
+                        dst[2] = src[sy * stride + sx * 3 + 2];
                     }
-                    pointer1 += 3;
+                    dst += 3;
                 }
-                pointer1 += num1;
+                dst += rowPadding;
             }
-            srcImg.UnlockBits(bitmapdata1);
-            bitmap.UnlockBits(bitmapdata2);
+            srcImg.UnlockBits(srcData);
+            bitmap.UnlockBits(dstData);
             return bitmap;
         }
 
@@ -99,80 +95,76 @@ namespace Velnefen
             int width = srcImg.Width;
             int height = srcImg.Height;
             Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format24bppRgb);
-            BitmapData bitmapdata1 = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
-            BitmapData bitmapdata2 = srcImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
-            int num1 = bitmapdata2.Stride - width * 3;
-            byte* pointer1 = (byte*) bitmapdata2.Scan0.ToPointer();
-            // pointer2 advances in step with the output but all reads go through pointer1 plus
+            BitmapData dstData = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+            BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+            int rowPadding = srcData.Stride - width * 3;
+            byte* src = (byte*) srcData.Scan0.ToPointer();
+            // srcPixel advances in step with the output but all reads go through src plus
             // computed offsets.
-            byte* pointer2 = pointer1;
-            byte* pointer3 = (byte*) bitmapdata1.Scan0.ToPointer();
-            for (int index = 0; index < height; ++index)
+            byte* srcPixel = src;
+            byte* dst = (byte*) dstData.Scan0.ToPointer();
+            for (int y = 0; y < height; ++y)
             {
-                for (int x1 = 0; x1 < width; ++x1)
+                for (int x = 0; x < width; ++x)
                 {
-                    float x2 = (float) fp[x1, index].X;
-                    float num2 = (float) fp[x1, index].Y;
+                    float px = (float) fp[x, y].X;
+                    float py = (float) fp[x, y].Y;
                     // Coordinates are wrapped into the image, so a map value of width + 3 reads
                     // column 3.
-                    int num3 = (int) System.Math.Floor((double) x2) % width;
-                    int num4 = (int) System.Math.Floor((double) num2) % height;
-                    if (num3 < 0)
-                        num3 = width + num3;
-                    if (num4 < 0)
-                        num4 = height + num4;
+                    int sx = (int) System.Math.Floor((double) px) % width;
+                    int sy = (int) System.Math.Floor((double) py) % height;
+                    if (sx < 0)
+                        sx = width + sx;
+                    if (sy < 0)
+                        sy = height + sy;
                     // Fractional parts give the weights; for x = 4.25 the left pixel gets 0.75 and
                     // the right 0.25.
-                    float num5 = x2 - (float) System.Math.Floor((double) x2);
-                    float num6 = num2 - (float) System.Math.Floor((double) num2);
-                    float num7 = 1f - num5;
-                    float num8 = 1f - num6;
-                    float num9 = 0.0f;
-                    float num10 = 0.0f;
-                    float num11 = 0.0f;
-                    float num12 = 0.0f;
-                    byte* pointer4 = pointer1 + (nint) bitmapdata2.Stride * (nint) num4 + (nint) 3 * (nint) num3;
-                    float num13 = num9 + num7 * num8 * (float) pointer4[2];
-                    float num14 = num10 + num7 * num8 * (float) pointer4[1];
-                    float num15 = num11 + num7 * num8 * (float) *pointer4;
-                    float num16 = num12 + num7 * num8;
-                    // Neighbours past the right or bottom edge are skipped, and num16 renormalises
+                    float fx = px - (float) System.Math.Floor((double) px);
+                    float fy = py - (float) System.Math.Floor((double) py);
+                    float f1x = 1f - fx;
+                    float f1y = 1f - fy;
+                    byte* topLeft = src + (nint) srcData.Stride * (nint) sy + (nint) 3 * (nint) sx;
+                    float r = f1x * f1y * (float) topLeft[2];
+                    float g = f1x * f1y * (float) topLeft[1];
+                    float b = f1x * f1y * (float) *topLeft;
+                    float weight = f1x * f1y;
+                    // Neighbours past the right or bottom edge are skipped, and weight renormalises
                     // the remaining weights so edge pixels are not darkened.
-                    if (num3 < width - 1)
+                    if (sx < width - 1)
                     {
-                        byte* pointer5 = pointer1 + (nint) bitmapdata2.Stride * (nint) num4 + (nint) 3 * (nint) num3 + 3;
-                        num13 = num13 + num5 * num8 * (float) pointer5[2];
-                        num14 = num14 + num5 * num8 * (float) pointer5[1];
-                        num15 = num15 + num5 * num8 * (float) *pointer5;
-                        num16 = num16 + num5 * num8;
+                        byte* topRight = src + (nint) srcData.Stride * (nint) sy + (nint) 3 * (nint) sx + 3;
+                        r = r + fx * f1y * (float) topRight[2];
+                        g = g + fx * f1y * (float) topRight[1];
+                        b = b + fx * f1y * (float) *topRight;
+                        weight = weight + fx * f1y;
                     }
-                    if (num4 < height - 1)
+                    if (sy < height - 1)
                     {
-                        byte* pointer6 = pointer1 + (nint) bitmapdata2.Stride * (nint) (num4 + 1) + (nint) 3 * (nint) num3;
-                        num13 = num13 + num7 * num6 * (float) pointer6[2];
-                        num14 = num14 + num7 * num6 * (float) pointer6[1];
-                        num15 = num15 + num7 * num6 * (float) *pointer6;
-                        num16 = num16 + num7 * num6;
+                        byte* bottomLeft = src + (nint) srcData.Stride * (nint) (sy + 1) + (nint) 3 * (nint) sx;
+                        r = r + f1x * fy * (float) bottomLeft[2];
+                        g = g + f1x * fy * (float) bottomLeft[1];
+                        b = b + f1x * fy * (float) *bottomLeft;
+                        weight = weight + f1x * fy;
                     }
-                    if (num3 < width - 1 && num4 < height - 1)
+                    if (sx < width - 1 && sy < height - 1)
                     {
-                        byte* pointer7 = pointer1 + (nint) bitmapdata2.Stride * (nint) (num4 + 1) + (nint) 3 * (nint) num3 + 3;
-                        num13 = num13 + num5 * num6 * (float) pointer7[2];
-                        num14 = num14 + num5 * num6 * (float) pointer7[1];
-                        num15 = num15 + num5 * num6 * (float) *pointer7;
-                        num16 = num16 + num5 * num6;
+                        byte* bottomRight = src + (nint) srcData.Stride * (nint) (sy + 1) + (nint) 3 * (nint) sx + 3;
+                        r = r + fx * fy * (float) bottomRight[2];
+                        g = g + fx * fy * (float) bottomRight[1];
+                        b = b + fx * fy * (float) *bottomRight;
+                        weight = weight + fx * fy;
                     }
-                    pointer3[2] = (byte) (num13 / num16);
-                    pointer3[1] = (byte) (num14 / num16);
-                    *pointer3 = (byte) (num15 / num16);
-                    pointer2 += 3;
-                    pointer3 += 3;
+                    dst[2] = (byte) (r / weight);
+                    dst[1] = (byte) (g / weight);
+                    *dst = (byte) (b / weight);
+                    srcPixel += 3;
+                    dst += 3;
                 }
-                pointer2 += num1;
-                pointer3 += num1;
+                srcPixel += rowPadding;
+                dst += rowPadding;
             }
-            bitmap.UnlockBits(bitmapdata1);
-            srcImg.UnlockBits(bitmapdata2);
+            bitmap.UnlockBits(dstData);
+            srcImg.UnlockBits(srcData);
             return bitmap;
         }
     }
