@@ -73,69 +73,67 @@ namespace Velnefen
             int width = srcImg.Width;
             int height = srcImg.Height;
             Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format24bppRgb);
-            BitmapData bitmapdata1 = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
-            BitmapData bitmapdata2 = srcImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
-            int stride = bitmapdata2.Stride;
-            int num1 = stride - width * 3;
+            BitmapData dstData = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+            BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+            int stride = srcData.Stride;
+            int rowPadding = stride - width * 3;
             // Angle is in degrees and converted to radians with a 180-degree flip, so angle 0
             // samples along the horizontal axis.
-            double num2 = (180.0 - (double) this.angle) / 180.0 * System.Math.PI;
-            double num3 = System.Math.Cos(num2);
-            double num4 = System.Math.Sin(num2);
-            IntPtr scan0_1 = bitmapdata2.Scan0;
-            byte* pointer1 = (byte*) scan0_1.ToPointer();
-            IntPtr scan0_2 = bitmapdata1.Scan0;
-            byte* pointer2 = (byte*) scan0_2.ToPointer();
-            for (int index1 = 0; index1 < height; ++index1)
+            double rad = (180.0 - (double) this.angle) / 180.0 * System.Math.PI;
+            double cos = System.Math.Cos(rad);
+            double sin = System.Math.Sin(rad);
+            byte* src = (byte*) srcData.Scan0.ToPointer();
+            byte* dst = (byte*) dstData.Scan0.ToPointer();
+            for (int y = 0; y < height; ++y)
             {
-                for (int index2 = 0; index2 < width; ++index2)
+                for (int x = 0; x < width; ++x)
                 {
-                    int num5 = this.radius;
-                    int num6 = 0;
-                    int num7 = 0;
-                    int num8 = 0;
-                    int num9 = 0;
+                    int radius = this.radius;
+                    int count = 0;
+                    int r = 0;
+                    int g = 0;
+                    int b = 0;
                     // Samples 2 * radius + 1 points along the line through the pixel; radius 10
                     // gives 21 taps.
-                    for (int index3 = -num5; index3 < num5 + 1; ++index3)
+                    for (int i = -radius; i < radius + 1; ++i)
                     {
                         // Truncation toward zero can map neighbouring taps to the same pixel,
                         // weighting it more than once in the average.
-                        int index4 = (int) ((double) index3 * num3);
-                        int index5 = (int) ((double) index3 * num4);
-                        if (index2 + index4 >= 0 && index2 + index4 < width && index1 + index5 >= 0 && index1 + index5 < height)
+                        int dx = (int) ((double) i * cos);
+                        int dy = (int) ((double) i * sin);
+                        if (x + dx >= 0 && x + dx < width && y + dy >= 0 && y + dy < height)
                         {
-                            // Offsets are added to pointer1, which already sits on the current
-                            // pixel, so index4 and index5 are relative to it.
-                            byte* numPtr = pointer1 + (nint) index5 * (nint) stride + (nint) index4 * (nint) 3;
-                            num7 += (int) numPtr[2];
-                            num8 += (int) numPtr[1];
-                            num9 += (int) *numPtr;
-                            ++num6;
+                            // Offsets are added to src, which already sits on the current
+                            // pixel, so dx and dy are relative to it.
+                            byte* p = src + (nint) dy * (nint) stride + (nint) dx * (nint) 3;
+                            r += (int) p[2];
+                            g += (int) p[1];
+                            b += (int) *p;
+                            ++count;
                         }
                     }
                     // Only happens if no tap lands inside the image; the source pixel is copied as
                     // is.
-                    if (num6 == 0)
+                    if (count == 0)
                     {
-                        pointer2[2] = pointer1[2];
-                        pointer2[1] = pointer1[1];
-                        *pointer2 = *pointer1;
+                        dst[2] = src[2];
+                        dst[1] = src[1];
+                        *dst = *src;
                     }
                     else
                     {
-                        pointer2[2] = (byte) (num7 / num6);
-                        pointer2[1] = (byte) (num8 / num6);
-                        *pointer2 = (byte) (num9 / num6);
+                        dst[2] = (byte) (r / count);
+                        dst[1] = (byte) (g / count);
+                        *dst = (byte) (b / count);
                     }
-                    pointer1 += 3;
-                    pointer2 += 3;
+                    src += 3;
+                    dst += 3;
                 }
-                pointer1 += num1;
-                pointer2 += num1;
+                src += rowPadding;
+                dst += rowPadding;
             }
-            bitmap.UnlockBits(bitmapdata1);
-            srcImg.UnlockBits(bitmapdata2);
+            bitmap.UnlockBits(dstData);
+            srcImg.UnlockBits(srcData);
             return this.ApplyBrush(srcImg, bitmap);
         }
     }
