@@ -51,44 +51,44 @@ namespace Velnefen
             FloatPoint[,] fp = new FloatPoint[width, height];
             // The integer map is filled alongside fp but only fp is passed on.
             Point[,] point = new Point[width, height];
-            Point point1 = new Point();
-            point1.X = width / 2;
-            point1.Y = height / 2;
-            for (int index1 = 0; index1 < width; ++index1)
+            Point center = new Point();
+            center.X = width / 2;
+            center.Y = height / 2;
+            for (int x = 0; x < width; ++x)
             {
-                for (int index2 = 0; index2 < height; ++index2)
+                for (int y = 0; y < height; ++y)
                 {
-                    int num1 = index1 - point1.X;
-                    int num2 = index2 - point1.Y;
-                    double num3 = System.Math.Atan2((double) num2, (double) num1);
-                    double num4 = System.Math.Sqrt((double) (num1 * num1 + num2 * num2));
+                    int dx = x - center.X;
+                    int dy = y - center.Y;
+                    double angle = System.Math.Atan2((double) dy, (double) dx);
+                    double dist = System.Math.Sqrt((double) (dx * dx + dy * dy));
                     // Source radius grows with the square root of the destination distance, so
                     // with factor 10 a pixel 100 away samples from 100 away and one 25 away
                     // samples from 50 away, stretching the centre outward.
-                    double num5 = System.Math.Sqrt(num4) * (double) this.factor;
-                    double num6 = (double) point1.X + num5 * System.Math.Cos(num3);
+                    double srcDist = System.Math.Sqrt(dist) * (double) this.factor;
+                    double sx = (double) center.X + srcDist * System.Math.Cos(angle);
                     // A sample falling outside the image is pinned to column 0 (and row 0 below)
                     // instead of being dropped.
-                    if (num6 >= 0.0 && num6 < (double) width)
+                    if (sx >= 0.0 && sx < (double) width)
                     {
-                        fp[index1, index2].X = num6;
-                        point[index1, index2].X = (int) num6;
+                        fp[x, y].X = sx;
+                        point[x, y].X = (int) sx;
                     }
                     else
                     {
-                        fp[index1, index2].X = 0.0;
-                        point[index1, index2].X = 0;
+                        fp[x, y].X = 0.0;
+                        point[x, y].X = 0;
                     }
-                    double num7 = (double) point1.Y + num5 * System.Math.Sin(num3);
-                    if (num7 >= 0.0 && num7 < (double) height)
+                    double sy = (double) center.Y + srcDist * System.Math.Sin(angle);
+                    if (sy >= 0.0 && sy < (double) height)
                     {
-                        fp[index1, index2].Y = num7;
-                        point[index1, index2].Y = (int) num7;
+                        fp[x, y].Y = sy;
+                        point[x, y].Y = (int) sy;
                     }
                     else
                     {
-                        fp[index1, index2].Y = 0.0;
-                        point[index1, index2].Y = 0;
+                        fp[x, y].Y = 0.0;
+                        point[x, y].Y = 0;
                     }
                 }
             }
