@@ -79,9 +79,9 @@ namespace Velnefen
     {
       int width = srcImg.Width;
       int height = srcImg.Height;
-      float cx = (float)(width / 2.0f);
-      float cy = (float)(height / 2.0f);
-      float r = (float)Math.Min(cx, cy);
+      float cx = width / 2.0f;
+      float cy = height / 2.0f;
+      float r = Math.Min(cx, cy);
       float r2 = r * r;
       // Amount 100 gives nexp 1, a pure inversion; 0 gives nexp 0, where f is 1 and the image maps
       // onto itself.
