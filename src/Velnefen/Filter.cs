@@ -369,16 +369,16 @@ namespace Velnefen
             // Brush images load lazily from embedded resources. A failed load leaves the slot
             // null, so the load is retried on the next call and this call returns dstImg
             // unblended.
-            if (bm[index] == null)
+            if (brushCache[index] == null)
             {
                 try
                 {
                     assembly = Assembly.GetExecutingAssembly();
-                    bm[index] = new Bitmap(assembly.GetManifestResourceStream("Wordartist.Resources.Frames.Brush.Image" + index.ToString() + ".jpg"));
+                    brushCache[index] = new Bitmap(assembly.GetManifestResourceStream("Wordartist.Resources.Frames.Brush.Image" + index.ToString() + ".jpg"));
                 }
                 catch { }
             }
-            if (bm[index] == null)
+            if (brushCache[index] == null)
                 return dstImg;
 
             int iWidth = srcImg.Width;
@@ -386,7 +386,7 @@ namespace Velnefen
             // The mask is scaled to the image size so that mask, source and destination pixels
             // correspond one to one.
             Resize resize = new Resize(iWidth, iHeight, InterpolationMethod.Bilinear);
-            Bitmap brushBitmap = resize.Apply(bm[index]);
+            Bitmap brushBitmap = resize.Apply(brushCache[index]);
             resize.Dispose();
 
             // lock image
@@ -460,7 +460,7 @@ namespace Velnefen
         /// The brush cache belongs to each filter instance. Slot i holds the resource for
         /// brushIndex i+1.
         /// </summary>
-        private Bitmap[] bm = new Bitmap[18];
+        private Bitmap[] brushCache = new Bitmap[18];
         protected Filter()
         {
         }
