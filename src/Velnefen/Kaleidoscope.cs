@@ -151,47 +151,47 @@ namespace Velnefen
             f1x = 1 - fx;
             f1y = 1 - fy;
             byte* p;
-            float b0;
-            float g0;
             float r0;
+            float g0;
+            float b0;
             float f00;
-            f00 = b0 = g0 = r0 = 0.0f;
+            f00 = r0 = g0 = b0 = 0.0f;
             p = Bsrc2 + y2 * srcData.Stride + 3 * x2;
-            b0 += f1x * f1y * *(p + 2);
+            r0 += f1x * f1y * *(p + 2);
             g0 += f1x * f1y * *(p + 1);
-            r0 += f1x * f1y * *(p + 0);
+            b0 += f1x * f1y * *(p + 0);
             f00 += f1x * f1y;
             // Neighbours past the right or bottom edge are skipped, and dividing by f00
             // renormalises the remaining weights.
             if (x2 < width - 1)
             {
               p = Bsrc2 + y2 * srcData.Stride + 3 * x2 + 3;
-              b0 += fx * f1y * *(p + 2);
+              r0 += fx * f1y * *(p + 2);
               g0 += fx * f1y * *(p + 1);
-              r0 += fx * f1y * *(p + 0);
+              b0 += fx * f1y * *(p + 0);
               f00 += fx * f1y;
             }
             if (y2 < height - 1)
             {
               p = Bsrc2 + (y2 + 1) * srcData.Stride + 3 * x2;
-              b0 += f1x * fy * *(p + 2);
+              r0 += f1x * fy * *(p + 2);
               g0 += f1x * fy * *(p + 1);
-              r0 += f1x * fy * *(p + 0);
+              b0 += f1x * fy * *(p + 0);
               f00 += f1x * fy;
             }
             if (x2 < width - 1 && y2 < height - 1)
             {
               p = Bsrc2 + (y2 + 1) * srcData.Stride + 3 * x2 + 3;
-              b0 += fx * fy * *(p + 2);
+              r0 += fx * fy * *(p + 2);
               g0 += fx * fy * *(p + 1);
-              r0 += fx * fy * *(p + 0);
+              b0 += fx * fy * *(p + 0);
               f00 += fx * fy;
             }
             // The channel names are swapped here, but output writes them back in the same byte
             // order they were read.
-            R += b0 / f00;
+            R += r0 / f00;
             G += g0 / f00;
-            B += r0 / f00;
+            B += b0 / f00;
           }
           (*(Bdst + 2)) = (byte)(R / total);
           (*(Bdst + 1)) = (byte)(G / total);

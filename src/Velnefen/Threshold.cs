@@ -116,52 +116,52 @@ namespace Velnefen
             int width = srcImg.Width;
             int height = srcImg.Height;
             Bitmap bmp = new Bitmap(width, height, PixelFormat.Format24bppRgb);
-            BitmapData bitmapdata1 = bmp.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
-            BitmapData bitmapdata2 = srcImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
-            int num1 = bitmapdata2.Stride - width * 3;
+            BitmapData dstData = bmp.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+            BitmapData srcData = srcImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+            int rowPadding = srcData.Stride - width * 3;
             // Declared outside the loop, so an unknown method value keeps the level from the
             // previous pixel, starting at 0.
-            byte num2 = 0;
-            byte* pointer1 = (byte*) bitmapdata2.Scan0.ToPointer();
-            byte* pointer2 = (byte*) bitmapdata1.Scan0.ToPointer();
-            for (int index1 = 0; index1 < height; ++index1)
+            byte level = 0;
+            byte* src = (byte*) srcData.Scan0.ToPointer();
+            byte* dst = (byte*) dstData.Scan0.ToPointer();
+            for (int y = 0; y < height; ++y)
             {
-                for (int index2 = 0; index2 < width; ++index2)
+                for (int x = 0; x < width; ++x)
                 {
                     // Method 0 uses luminance weights 0.2125, 0.7154, 0.0721; 1, 2 and 3 take red,
                     // green and blue alone. Grayscale mode always uses luminance.
                     if (this.method == 0 || this.grayscale)
-                        num2 = (byte) (0.2125f * pointer1[2] + 0.7154f * pointer1[1] + 0.0721f * *pointer1);
+                        level = (byte) (0.2125f * src[2] + 0.7154f * src[1] + 0.0721f * *src);
                     else if (this.method == 1)
-                        num2 = pointer1[2];
+                        level = src[2];
                     else if (this.method == 2)
-                        num2 = pointer1[1];
+                        level = src[1];
                     else if (this.method == 3)
-                        num2 = *pointer1;
+                        level = *src;
                     if (this.grayscale)
                     {
                         // Outside the range the pixel becomes its own level posterised to steps of
                         // 16, e.g. 200 becomes 192.
-                        int num3 = ((int) num2 / 16) * 16;
-                        pointer2[2] = (byte) ((int) num2 >= this.min && (int) num2 <= this.max ? (int) this.color2.R : num3);
-                        pointer2[1] = (byte) ((int) num2 >= this.min && (int) num2 <= this.max ? (int) this.color2.G : num3);
-                        *pointer2 = (byte) ((int) num2 >= this.min && (int) num2 <= this.max ? (int) this.color2.B : num3);
+                        int posterized = (level / 16) * 16;
+                        dst[2] = (byte) (level >= this.min && level <= this.max ? (int) this.color2.R : posterized);
+                        dst[1] = (byte) (level >= this.min && level <= this.max ? (int) this.color2.G : posterized);
+                        *dst = (byte) (level >= this.min && level <= this.max ? (int) this.color2.B : posterized);
                     }
                     else
                     {
                         // Levels within [min, max] inclusive take Color2, all others Color1.
-                        pointer2[2] = (int) num2 >= this.min && (int) num2 <= this.max ? this.color2.R : this.color1.R;
-                        pointer2[1] = (int) num2 >= this.min && (int) num2 <= this.max ? this.color2.G : this.color1.G;
-                        *pointer2 = (int) num2 >= this.min && (int) num2 <= this.max ? this.color2.B : this.color1.B;
+                        dst[2] = level >= this.min && level <= this.max ? this.color2.R : this.color1.R;
+                        dst[1] = level >= this.min && level <= this.max ? this.color2.G : this.color1.G;
+                        *dst = level >= this.min && level <= this.max ? this.color2.B : this.color1.B;
                     }
-                    pointer1 += 3;
-                    pointer2 += 3;
+                    src += 3;
+                    dst += 3;
                 }
-                pointer1 += num1;
-                pointer2 += num1;
+                src += rowPadding;
+                dst += rowPadding;
             }
-            bmp.UnlockBits(bitmapdata1);
-            srcImg.UnlockBits(bitmapdata2);
+            bmp.UnlockBits(dstData);
+            srcImg.UnlockBits(srcData);
             return this.ApplyBrush(srcImg, bmp);
         }
     }
