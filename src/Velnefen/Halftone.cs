@@ -321,10 +321,6 @@ namespace Velnefen
             }
             // The Color style draws three dot screens on separate white canvases and then merges
             // them per pixel.
-            Bitmap bitmapC = new Bitmap(width, height, PixelFormat.Format24bppRgb);
-            Graphics gC = Graphics.FromImage(bitmapC);
-            gC.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-            gC.Clear(Color.White);
             Bitmap bitmapM = new Bitmap(width, height, PixelFormat.Format24bppRgb);
             Graphics gM = Graphics.FromImage(bitmapM);
             gM.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
@@ -333,6 +329,10 @@ namespace Velnefen
             Graphics gY = Graphics.FromImage(bitmapY);
             gY.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
             gY.Clear(Color.White);
+            Bitmap bitmapC = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+            Graphics gC = Graphics.FromImage(bitmapC);
+            gC.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+            gC.Clear(Color.White);
             int xOffset = this.size / 2;
             int yOffset = size / 4;
             int r = 0;
@@ -355,7 +355,7 @@ namespace Velnefen
                         rx = blockX * this.size;
                         ry = blockY * this.size;
 
-                        //C
+                        //M
                         rm = Math.Max(0, blockX);
                         rn = Math.Min(this.Mean.GetLength(0) - 1, blockX + 1);
                         int sm = Math.Max(0, blockY);
@@ -369,9 +369,9 @@ namespace Velnefen
                         monoValue = (int)((255 - green) * this.size * f / 255.0);
 
                         k = (this.size - monoValue) / 2;
-                        gC.FillEllipse(Brushes.Magenta, rx + k, ry + k, monoValue, monoValue);
+                        gM.FillEllipse(Brushes.Magenta, rx + k, ry + k, monoValue, monoValue);
 
-                        //M
+                        //Y
                         r = (this.Mean[rm, sm, 0] + this.Mean[rn, sm, 0]) / 2;
                         green = (this.Mean[rm, sm, 1] + this.Mean[rn, sm, 1]) / 2;
                         b = (this.Mean[rm, sm, 2] + this.Mean[rn, sm, 2]) / 2;
@@ -380,9 +380,9 @@ namespace Velnefen
                         monoValue = (int)((255 - b) * this.size * f / 255.0);
 
                         k = (this.size - monoValue) / 2;
-                        gM.FillEllipse(Brushes.Yellow, rx + xOffset + k, ry + k, monoValue, monoValue);
+                        gY.FillEllipse(Brushes.Yellow, rx + xOffset + k, ry + k, monoValue, monoValue);
 
-                        //Y
+                        //C
                         r = (this.Mean[rm, sm, 0] + this.Mean[rm, sn, 0]) / 2;
                         green = (this.Mean[rm, sm, 1] + this.Mean[rm, sn, 1]) / 2;
                         b = (this.Mean[rm, sm, 2] + this.Mean[rm, sn, 2]) / 2;
@@ -391,31 +391,31 @@ namespace Velnefen
                         monoValue = (int)((255 - r) * this.size * f / 255.0);
 
                         k = (this.size - monoValue) / 2;
-                        gY.FillEllipse(Brushes.Cyan, rx + yOffset + k, ry + xOffset + k, monoValue, monoValue);
+                        gC.FillEllipse(Brushes.Cyan, rx + yOffset + k, ry + xOffset + k, monoValue, monoValue);
                     }
                     catch { }
                 }
             }
-            gC.Dispose();
-            gC = null;
             gM.Dispose();
             gM = null;
             gY.Dispose();
             gY = null;
+            gC.Dispose();
+            gC = null;
 
             Bitmap resultImg = new Bitmap(width, height, PixelFormat.Format24bppRgb);
-            BitmapData bitmapDataC = bitmapC.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
             BitmapData bitmapDataM = bitmapM.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
             BitmapData bitmapDataY = bitmapY.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+            BitmapData bitmapDataC = bitmapC.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
             BitmapData resultData = resultImg.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
             // All four bitmaps have the same width and format, so one stride padding value serves
             // every pointer.
             offset = resultData.Stride - width * 3;
             // Three bytes per pixel in the 24bpp format.
             count = 3;
-            byte* cpc = (byte*)bitmapDataC.Scan0.ToPointer();
             byte* cpm = (byte*)bitmapDataM.Scan0.ToPointer();
             byte* cpy = (byte*)bitmapDataY.Scan0.ToPointer();
+            byte* cpc = (byte*)bitmapDataC.Scan0.ToPointer();
             cp = (byte*)resultData.Scan0.ToPointer();
             for (ry = 0; ry < height; ry++)
             {
@@ -426,30 +426,30 @@ namespace Velnefen
                     // gives R 255+255+255-510 = 255, G 0+255+255-510 = 0, B 255+0+255-510 = 0,
                     // which is red. Max clamps the sum where dots overlap, and it can never exceed
                     // 255.
-                    cp[2] = (byte)Math.Max(0, cpc[2] + cpm[2] + cpy[2] - 255 * 2);
-                    cp[1] = (byte)Math.Max(0, cpc[1] + cpm[1] + cpy[1] - 255 * 2);
-                    cp[0] = (byte)Math.Max(0, cpc[0] + cpm[0] + cpy[0] - 255 * 2);
+                    cp[2] = (byte)Math.Max(0, cpm[2] + cpy[2] + cpc[2] - 255 * 2);
+                    cp[1] = (byte)Math.Max(0, cpm[1] + cpy[1] + cpc[1] - 255 * 2);
+                    cp[0] = (byte)Math.Max(0, cpm[0] + cpy[0] + cpc[0] - 255 * 2);
 
                     cp += count;
-                    cpc += count;
                     cpm += count;
                     cpy += count;
+                    cpc += count;
                 }
-                cpc += offset;
                 cpm += offset;
                 cpy += offset;
+                cpc += offset;
                 cp += offset;
             }
-            bitmapC.UnlockBits(bitmapDataC);
             bitmapM.UnlockBits(bitmapDataM);
             bitmapY.UnlockBits(bitmapDataY);
+            bitmapC.UnlockBits(bitmapDataC);
             resultImg.UnlockBits(resultData);
-            bitmapC.Dispose();
             bitmapM.Dispose();
             bitmapY.Dispose();
-            bitmapC = null;
+            bitmapC.Dispose();
             bitmapM = null;
             bitmapY = null;
+            bitmapC = null;
 
             return this.ApplyBrush(srcImg, resultImg);
         }
