@@ -187,8 +187,6 @@ namespace Velnefen
               b0 += fx * fy * *(p + 0);
               f00 += fx * fy;
             }
-            // The channel names are swapped here, but output writes them back in the same byte
-            // order they were read.
             R += r0 / f00;
             G += g0 / f00;
             B += b0 / f00;
